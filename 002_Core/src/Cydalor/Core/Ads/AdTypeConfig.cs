@@ -1,0 +1,7 @@
+namespace Cydalor.Core.Ads {
+    public class AdTypeConfig
+    {
+        public string ProviderId;
+        public int DisplayCount;
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+using Cydalor.Core.UI;
+
+public class PauseMenu : UIMenu
+{
+}

@@ -1,0 +1,5 @@
+using Cydalor.Core.Event;
+
+public class PlayButtonPressedEvent : EventHelper<PlayButtonPressedEvent> {
+
+}

@@ -1,0 +1,12 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class ReorderableList<T> : IEnumerable, IEnumerable<T>
+{
+    public List<T> Items;
+
+    IEnumerator<T> IEnumerable<T>.GetEnumerator() { return (IEnumerator<T>)Items.GetEnumerator(); }
+    IEnumerator IEnumerable.GetEnumerator() { return (IEnumerator)Items.GetEnumerator(); }
+    public IEnumerator<T> GetEnumerator() { return (IEnumerator<T>)Items.GetEnumerator(); }
+}
