@@ -28,8 +28,8 @@ public class ChartboostAdProvider : AdProvider
 		if(androidAppID != null && androidAppSignature != null)
 		{
 			CBSettings settings = CBSettings.Instance;
-			settings.SetIOSAppId(androidAppID);
-			settings.SetIOSAppSecret(androidAppSignature);
+			settings.SetAndroidAppId(androidAppID);
+			settings.SetAndroidAppSecret(androidAppSignature);
 			
 			GameObject CBLoader = new GameObject("Chartboost");
 			UnityEngine.Object.DontDestroyOnLoad(CBLoader);

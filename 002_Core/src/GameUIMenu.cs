@@ -3,6 +3,7 @@ using System.Collections;
 using Cydalor.Core.UI;
 using Cydalor.Core.Utility;
 using Cydalor.Core.Event;
+using Cydalor.Core;
 
 public class GameUIMenu : UIMenu {
     public tk2dTextMesh scoreText;

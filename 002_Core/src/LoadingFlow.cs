@@ -188,7 +188,7 @@ public class LoadingFlow : AppFlow
 						delegate { 
 							adsInitialized = true;
 							AttemptToEnterGame();
-						}
+						}, null
 					);
 
 				}

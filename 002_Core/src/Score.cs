@@ -36,6 +36,7 @@ public class Score
 			PlayerConfig.Set("HighScoreAllTime", _BestEver);
 			
 			Singleton<Context>.Instance.GetEventDispatcher().DispatchEvent(new ScoreChangedEvent(_BestEver, ScoreType.BestEver));
+			Singleton<Context>.Instance.GetEventDispatcher().DispatchEvent(new Cydalor.Core.Event.NewBestEvent());
 		}
 	}
 

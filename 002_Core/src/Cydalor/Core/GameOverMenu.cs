@@ -65,7 +65,7 @@ namespace Cydalor.Core
 						if (status) {
 							SingletonBehaviour<SocialGameServices>.Main.ShowLeaderboard(mainLeaderboardId);
 						}
-					});
+					}, false);
 				}
 				else {
 					SingletonBehaviour<SocialGameServices>.Main.ShowLeaderboard(mainLeaderboardId);

@@ -1,0 +1,5 @@
+public enum BuildProfile
+{
+	Debug,
+	Release
+}

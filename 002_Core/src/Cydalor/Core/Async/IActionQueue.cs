@@ -1,0 +1,13 @@
+using System;
+
+namespace Cydalor.Core.Async {
+
+    public interface IActionQueue {
+
+		void QueueAction(Action action);
+
+		void Flush();
+
+	}
+
+}

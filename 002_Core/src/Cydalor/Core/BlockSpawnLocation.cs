@@ -1,0 +1,8 @@
+namespace Cydalor.Core
+{
+public enum BlockSpawnLocation
+{
+	Beginning,
+	End
+}
+}

@@ -1,0 +1,7 @@
+namespace Cydalor.Core.Event
+{
+public class ScrollPageDeselectedItemEvent : EventHelper<ScrollPageDeselectedItemEvent>
+{
+	public tk2dUILayout item;
+}
+}

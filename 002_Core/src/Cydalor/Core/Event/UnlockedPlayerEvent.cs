@@ -1,0 +1,7 @@
+namespace Cydalor.Core.Event
+{
+public class UnlockedPlayerEvent : EventHelper<UnlockedPlayerEvent>
+{
+	public string PlayerId;
+}
+}

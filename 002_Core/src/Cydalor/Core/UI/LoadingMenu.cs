@@ -1,0 +1,4 @@
+namespace Cydalor.Core.UI {
+    public class LoadingMenu: UIMenu {
+    }
+}

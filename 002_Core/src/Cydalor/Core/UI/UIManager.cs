@@ -1,0 +1,80 @@
+using System;
+using System.Collections;
+
+namespace Cydalor.Core.UI {
+    /// <summary>
+    /// Shows and hides the menus under it (children, inactive until shown). A show is active and
+    /// visible when ShowMenu returns; its callback runs once the "Show" state has played. A hide
+    /// plays "Hide" (or "Show" reversed), deactivates the menu, raises OnClosed, then calls back.
+    /// A new show/hide of a menu supersedes one still running.
+    /// </summary>
+    public class UIManager: SingletonBehaviour<UIManager> {
+        public T GetMenu<T>() where T: UIMenu {
+            foreach(var menu in GetComponentsInChildren<UIMenu>(true)) {
+                T found = menu as T;
+                if(found != null) return found;
+            }
+            return null;
+        }
+
+        public void ShowMenu<T>() where T: UIMenu {
+            ShowMenu<T>(null, null);
+        }
+        public void ShowMenu<T>(Action onShown) where T: UIMenu {
+            ShowMenu<T>(onShown, null);
+        }
+        public void ShowMenu<T>(Action onShown, object data) where T: UIMenu {
+            T menu = GetMenu<T>();
+            int id = BeginTransition(menu);
+            menu.data = data;
+            menu.isVisible = true;
+            menu.gameObject.SetActive(true);
+            menu.gameObject.SendMessage("OnMenuShow");
+            StartCoroutine(_ShowMenu(menu, id, onShown));
+        }
+
+        public void HideMenu<T>() where T: UIMenu {
+            HideMenu<T>(null);
+        }
+        public void HideMenu<T>(Action onHidden) where T: UIMenu {
+            T menu = GetMenu<T>();
+            if(!menu.isVisible) {
+                // Already hidden (or hiding).
+                if(onHidden != null) onHidden();
+                return;
+            }
+            int id = BeginTransition(menu);
+            menu.isVisible = false;
+            menu.gameObject.SendMessage("OnMenuHide");
+            StartCoroutine(_HideMenu(menu, id, onHidden));
+        }
+
+        int BeginTransition(UIMenu menu) {
+            if(menu.inTransition) menu.StopAll();
+            menu.inTransition = true;
+            return ++menu.transitionId;
+        }
+
+        IEnumerator _ShowMenu(UIMenu menu, int id, Action onShown) {
+            // Stepped here rather than started, so a menu without states finishes at once.
+            IEnumerator play = menu.PlayCoroutine("Show");
+            while(play.MoveNext()) yield return play.Current;
+            if(menu.transitionId != id) yield break;
+            menu.inTransition = false;
+
+            menu.gameObject.SendMessage("PostMenuShow");
+            if(onShown != null) onShown();
+        }
+
+        IEnumerator _HideMenu(UIMenu menu, int id, Action onHidden) {
+            IEnumerator play = menu.HasState("Hide") ? menu.PlayCoroutine("Hide") : menu.PlayReverseCoroutine("Show");
+            while(play.MoveNext()) yield return play.Current;
+            if(menu.transitionId != id) yield break;
+            menu.inTransition = false;
+
+            menu.gameObject.SetActive(false);
+            menu.RaiseClosed();
+            if(onHidden != null) onHidden();
+        }
+    }
+}

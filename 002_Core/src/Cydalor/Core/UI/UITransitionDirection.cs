@@ -1,0 +1,6 @@
+namespace Cydalor.Core.UI {
+    public enum UITransitionDirection {
+        Forward,
+        Reverse
+    }
+}

@@ -1,0 +1,10 @@
+// Serialized by value (Player.movementEasing): add new members at the end only.
+public enum EaseType
+{
+	Linear,
+	QuadraticIn,
+	QuadraticOut,
+	QuadraticInOut,
+	BackIn,
+	BackOut
+}

@@ -1,0 +1,4 @@
+public interface IDebugDrawElementFactory
+{
+	void Release(DebugDrawElement element);
+}

@@ -1,0 +1,171 @@
+// Stands in for the Unity player on the phone: registers the scenes and prefabs, starts the game, runs frames,
+// turns typed commands (one per line on stdin) into touches, keys and taps, and prints what the screen shows.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Text;
+using Cydalor.Core.UI;
+using UnityEngine;
+
+static class Program
+{
+	static void Main(string[] args)
+	{
+		Console.OutputEncoding = Encoding.UTF8;
+		BuildConfig.SetBuildProfile(BuildProfile.Release);
+		Logger.RegisterUnhandledExceptionHandler();
+		Prefabs.Create();
+		Scenes.Register();
+		int scene = Array.IndexOf(args, "--scene");
+		Host.LoadFirstScene(scene >= 0 && scene + 1 < args.Length ? args[scene + 1] : "Boot");
+		Host.Frame();
+
+		string line;
+		while (!Host.QuitRequested && (line = Console.ReadLine()) != null)
+		{
+			line = line.Trim();
+			if (line.Length == 0 || line.StartsWith("#")) continue;
+			if (Console.IsInputRedirected) Console.WriteLine("> " + line);
+			string[] w = line.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+			string arg = w.Length > 1 ? w[1].Trim() : "";
+			if (w[0] == "quit") break;
+			if (w[0] == "screen") { PrintScreen(); continue; }
+			if (!Run(w[0], arg)) continue;
+			if (!Host.QuitRequested) Host.Frame();
+		}
+	}
+
+	static Vector3 Centre { get { return new Vector3(Screen.width / 2f, Screen.height / 2f, 0); } }
+
+	// False (with an error line) when the command can't be done.
+	static bool Run(string cmd, string arg)
+	{
+		float f;
+		bool number = float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out f);
+		switch (cmd)
+		{
+			case "wait" when number:
+				Host.RunSeconds(f);
+				return true;
+			case "frames" when number:
+				for (int i = 0; i < (int)f && !Host.QuitRequested; i++) Host.Frame();
+				return true;
+			case "press":
+				Host.SetMouse(true, Centre);
+				return true;
+			case "release":
+				Host.SetMouse(false, Centre);
+				return true;
+			case "hold" when number:
+				Host.SetMouse(true, Centre);
+				Host.RunSeconds(f);
+				Host.SetMouse(false, Centre);
+				return true;
+			case "swipe" when arg == "left" || arg == "right":
+				// A drag across 30% of the screen: left brings the next page.
+				Vector3 end = Centre + Vector3.right * (arg == "left" ? -0.3f : 0.3f) * Screen.width;
+				Host.SetMouse(true, Centre);
+				Host.Frame();
+				Host.SetMouse(true, end);
+				Host.Frame();
+				Host.SetMouse(false, end);
+				return true;
+			case "key":
+				KeyCode key;
+				if (!Enum.TryParse(arg, out key)) break;
+				Host.PressKey(key);
+				return true;
+			case "alert":
+				if (Prime31.EtceteraAndroid.answerAlert(arg)) return true;
+				Console.WriteLine("error: no open alert with a button " + arg);
+				return false;
+			case "tap":
+				tk2dUIItem item = FindButton(arg);
+				if (item == null)
+				{
+					Console.WriteLine("error: no button " + arg + " on the screen");
+					return false;
+				}
+				item.SimulateClick();
+				return true;
+		}
+		Console.WriteLine("error: unknown command: " + (cmd + " " + arg).Trim() +
+			" (wait S, frames N, tap NAME|Menu/NAME, press, release, hold S, swipe left|right, key Escape, alert BUTTON, screen, quit)");
+		return false;
+	}
+
+	// An active button on the screen named NAME, or Menu/NAME: under the menu of that name.
+	static tk2dUIItem FindButton(string path)
+	{
+		int slash = path.LastIndexOf('/');
+		string name = path.Substring(slash + 1), menu = slash < 0 ? null : path.Substring(0, slash);
+		foreach (GameObject go in Host.SceneObjects)
+		{
+			tk2dUIItem item = go.GetComponent<tk2dUIItem>();
+			if (item == null || go.name != name || !go.activeInHierarchy || !OnScreen(go.transform)) continue;
+			UIMenu m = go.GetComponentInParent<UIMenu>();
+			if (m != null && !m.IsVisible()) continue;
+			if (menu == null || (m != null && m.name == menu)) return item;
+		}
+		return null;
+	}
+
+	static bool OnScreen(Transform t)
+	{
+		Camera cam = Camera.main;
+		Vector3 d = t.position - cam.transform.position;
+		float h = cam.orthographicSize, w = h * Screen.width / Screen.height;
+		return Math.Abs(d.x) <= w && Math.Abs(d.y) <= h;
+	}
+
+	// Every visible menu with its texts, sprites and buttons; then the rest of the scene on screen; then the system UI.
+	static void PrintScreen()
+	{
+		var shown = new HashSet<GameObject>();
+		foreach (GameObject go in Host.SceneObjects)
+		{
+			UIMenu m = go.GetComponent<UIMenu>();
+			if (m == null || !go.activeInHierarchy) continue;
+			Console.WriteLine("[" + go.name + "]");
+			var buttons = new List<string>();
+			foreach (Transform t in Tree(go.transform))
+			{
+				shown.Add(t.gameObject);
+				if (!t.gameObject.activeInHierarchy || !OnScreen(t)) continue;
+				if (t.GetComponent<tk2dUIItem>() != null) buttons.Add(t.name);
+				Print(t, false);
+			}
+			if (buttons.Count > 0) Console.WriteLine("  buttons: " + string.Join(" ", buttons));
+		}
+		bool header = false;
+		foreach (GameObject go in Host.SceneObjects)
+		{
+			if (shown.Contains(go) || !go.activeInHierarchy || !OnScreen(go.transform) || (go.GetComponent<tk2dTextMesh>() == null && go.GetComponent<tk2dSprite>() == null)) continue;
+			if (!header) Console.WriteLine("[Scene]");
+			header = true;
+			Print(go.transform, true);
+		}
+		if (Prime31.EtceteraAndroid.currentAlert != null) Console.WriteLine("[Alert] " + Prime31.EtceteraAndroid.currentAlert);
+		if (Prime31.EtceteraAndroid.progressDialog != null) Console.WriteLine("[Spinner] " + Prime31.EtceteraAndroid.progressDialog);
+	}
+
+	static IEnumerable<Transform> Tree(Transform t)
+	{
+		yield return t;
+		for (int i = 0; i < t.childCount; i++)
+			foreach (Transform c in Tree(t.GetChild(i))) yield return c;
+	}
+
+	static void Print(Transform t, bool where)
+	{
+		string at = where ? string.Format(CultureInfo.InvariantCulture, " at ({0:0.0}, {1:0.0})", t.position.x, t.position.y) : "";
+		tk2dTextMesh text = t.GetComponent<tk2dTextMesh>();
+		if (text != null)
+		{
+			string font = text.font != null ? " (" + text.font.name + (text.scale.x != 1 ? ", scale " + text.scale.x.ToString(CultureInfo.InvariantCulture) : "") + ")" : "";
+			Console.WriteLine("  " + t.name + ": \"" + text.text.Replace("\n", "\\n") + "\"" + font + at);
+		}
+		tk2dSprite sprite = t.GetComponent<tk2dSprite>();
+		if (sprite != null) Console.WriteLine("  " + t.name + ": sprite " + sprite.Collection.spriteNames[sprite.spriteId] + at);
+	}
+}

@@ -1,0 +1,111 @@
+// Stands in for Google Play Games services: the local player signs in; best scores per leaderboard and achievement progress are kept; the UIs are printed. Answers come on the next frame.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using GooglePlayGames.BasicApi;
+
+namespace GooglePlayGames.BasicApi {
+    public enum LeaderboardTimeSpan { Daily = 1, Weekly = 2, AllTime = 3 }
+
+    public enum UIStatus { Valid = 1, InternalError = -2, NotAuthorized = -3 }
+
+    public struct PlayGamesClientConfiguration {
+        public bool EnableSavedGames;
+
+        public class Builder {
+            private bool enableSavedGames;
+
+            public Builder EnableSavedGames() {
+                enableSavedGames = true;
+                return this;
+            }
+
+            public PlayGamesClientConfiguration Build() {
+                return new PlayGamesClientConfiguration { EnableSavedGames = enableSavedGames };
+            }
+        }
+    }
+}
+
+namespace GooglePlayGames {
+    public class PlayGamesPlatform {
+        private static PlayGamesPlatform instance;
+        internal readonly PlayGamesClientConfiguration configuration;
+        private bool authenticated;
+        internal readonly Dictionary<string, long> bestScores = new Dictionary<string, long>();
+        internal readonly Dictionary<string, double> achievements = new Dictionary<string, double>();
+
+        private PlayGamesPlatform(PlayGamesClientConfiguration configuration) {
+            this.configuration = configuration;
+        }
+
+        public static PlayGamesPlatform Instance {
+            get { return instance ?? (instance = new PlayGamesPlatform(new PlayGamesClientConfiguration())); }
+        }
+
+        public static void InitializeInstance(PlayGamesClientConfiguration configuration) {
+            instance = new PlayGamesPlatform(configuration);
+        }
+
+        public static PlayGamesPlatform Activate() {
+            return Instance;
+        }
+
+        public void Authenticate(Action<bool> callback, bool silent) {
+            PluginRunner.After(0f, () => {
+                authenticated = true;
+                Debug.Log("[PlayGames] signed in as the local player");
+                callback(true);
+            });
+        }
+
+        public void SignOut() {
+            authenticated = false;
+        }
+
+        public bool IsAuthenticated() {
+            return authenticated;
+        }
+
+        public void ReportScore(long score, string board, Action<bool> callback) {
+            bool ok = authenticated && board != null;
+            if (ok) {
+                long best;
+                if (!bestScores.TryGetValue(board, out best) || score > best) {
+                    bestScores[board] = score;
+                }
+            }
+            PluginRunner.After(0f, () => callback(ok));
+        }
+
+        public void ReportProgress(string achievementID, double progress, Action<bool> callback) {
+            bool ok = authenticated && achievementID != null;
+            if (ok) {
+                double current;
+                achievements.TryGetValue(achievementID, out current);
+                achievements[achievementID] = Math.Max(current, Math.Min(progress, 100.0));
+            }
+            PluginRunner.After(0f, () => callback(ok));
+        }
+
+        public void ShowLeaderboardUI(string leaderboardId, LeaderboardTimeSpan span, Action<UIStatus> callback) {
+            if (authenticated) {
+                long best;
+                string shown = bestScores.TryGetValue(leaderboardId, out best) ? best.ToString() : "no score";
+                Debug.Log("[Leaderboard] " + leaderboardId + " (" + span + "): local player " + shown);
+            }
+            PluginRunner.After(0f, () => callback(authenticated ? UIStatus.Valid : UIStatus.NotAuthorized));
+        }
+
+        public void ShowAchievementsUI(Action<UIStatus> callback) {
+            if (authenticated) {
+                List<string> lines = new List<string>();
+                foreach (KeyValuePair<string, double> a in achievements) {
+                    lines.Add(a.Key + " " + a.Value + "%");
+                }
+                Debug.Log("[Achievements] " + (lines.Count > 0 ? string.Join(", ", lines) : "none"));
+            }
+            PluginRunner.After(0f, () => callback(authenticated ? UIStatus.Valid : UIStatus.NotAuthorized));
+        }
+    }
+}
