@@ -18,14 +18,14 @@ static class Prefabs
 	public static void Create()
 	{
 		straw = Prefab("Straw");
-		Transform art = Sprite(straw.transform, "Art", "Straw", 0.2f, 1).transform;
+		Transform art = Sprite(straw.transform, "StrawArt", "Straw", 0.2f, 1).transform;
 		straw.Add<Straw>(s => { s.art = art; s.length = 0.5f; });
 
 		for (int i = 0; i < 16; i++)
 		{
 			string id = "Player" + i.ToString("00");
 			GameObject p = Prefab(id);
-			Sprite(p.transform, "Body", id, 1.2f, 1.6f, 0, 0.8f).gameObject.Add<Animator>();
+			Sprite(p.transform, "Character", id, 1.2f, 1.6f, 0, 0.8f).gameObject.Add<Animator>();
 			SpawnPoint spawn = Obj("StrawSpawn", p.transform, 0.4f, 0.3f).Add<SpawnPoint>(s => s.prefab = straw);
 			SpawnPoint carry = Obj("StrawCarry", p.transform, -0.5f, 0.6f).Add<SpawnPoint>(s => s.prefab = straw);
 			p.Add<Player>(c => { c.strawSpawn = spawn; c.strawSpawnCarrying = carry; c.movementEasing = EaseType.QuadraticInOut; });
@@ -55,7 +55,7 @@ static class Prefabs
 		blocks.Add(Block("Block_Narrow", Theme.Normal, -3f, 0.4f));
 		hills = Prefab("Hills").Add<LevelBlock>();
 		hills.gameObject.Add<BoxCollider2D>(b => { b.size = new Vector2(9, 2); b.offset = new Vector2(4.5f, 1); });
-		Sprite(hills.transform, "Art", "Hills", 9, 2, 4.5f, 1);
+		Sprite(hills.transform, "HillsArt", "Hills", 9, 2, 4.5f, 1);
 	}
 
 	static LevelBlock Block(string name, Theme theme, float pocketY, float pocketHeight)
@@ -67,6 +67,7 @@ static class Prefabs
 		GameObject cave = Obj("OilCave", b.transform, W / 2 + 0.4f, pocketY + 5);
 		cave.Add<BoxCollider2D>(c => c.size = new Vector2(1.6f, pocketHeight));
 		cave.Add<OilCave>();
+		Sprite(cave.transform, "Oil", "Oil", 1.6f, pocketHeight);
 		tk2dTextMesh sign = Text(b.transform, "OilCaveSign", "", W / 2 + 1.2f, H + 1);
 		sign.gameObject.Add<OilCaveSign>(s => s.OilCaveText = sign);
 		return b.Add<LevelBlock>(l => l.theme = theme);

@@ -30,6 +30,7 @@ static class Program
 			string arg = w.Length > 1 ? w[1].Trim() : "";
 			if (w[0] == "quit") break;
 			if (w[0] == "screen") { PrintScreen(); continue; }
+			if (w[0] == "dbg") { foreach (GameObject g in Host.SceneObjects) Console.WriteLine("DBG " + g.name + " parent=" + (g.transform.parent == null ? "-" : g.transform.parent.name) + " act=" + g.activeInHierarchy + " pos=" + g.transform.position.x + "," + g.transform.position.y); continue; }
 			if (!Run(w[0], arg)) continue;
 			if (!Host.QuitRequested) Host.Frame();
 		}
@@ -156,6 +157,12 @@ static class Program
 			foreach (Transform c in Tree(t.GetChild(i))) yield return c;
 	}
 
+	static Vector3 Scale(Transform t)
+	{
+		Vector3 s = t.parent == null ? Vector3.one : Scale(t.parent);
+		return new Vector3(s.x * t.localScale.x, s.y * t.localScale.y, 1);
+	}
+
 	static void Print(Transform t, bool where)
 	{
 		string at = where ? string.Format(CultureInfo.InvariantCulture, " at ({0:0.0}, {1:0.0})", t.position.x, t.position.y) : "";
@@ -166,6 +173,7 @@ static class Program
 			Console.WriteLine("  " + t.name + ": \"" + text.text.Replace("\n", "\\n") + "\"" + font + at);
 		}
 		tk2dSprite sprite = t.GetComponent<tk2dSprite>();
-		if (sprite != null) Console.WriteLine("  " + t.name + ": sprite " + sprite.Collection.spriteNames[sprite.spriteId] + at);
+		if (sprite != null) Console.WriteLine("  " + t.name + ": sprite " + sprite.Collection.spriteNames[sprite.spriteId] +
+			(where ? string.Format(CultureInfo.InvariantCulture, " {0:0.0}x{1:0.0}", sprite.size.x * Scale(t).x, sprite.size.y * Scale(t).y) : "") + at);
 	}
 }

@@ -39,7 +39,7 @@ namespace UnityEngine
         internal static void RaiseLog(string condition, LogType type, string stackTrace)
         {
             LogCallback handler = logMessageReceivedThreaded;
-            if (handler != null) handler(condition, stackTrace ?? new System.Diagnostics.StackTrace(2, false).ToString(), type);
+            if (handler != null) handler(condition, stackTrace ?? new System.Diagnostics.StackTrace(3, false).ToString(), type);
         }
     }
 

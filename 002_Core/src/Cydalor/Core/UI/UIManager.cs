@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Reflection;
 
 namespace Cydalor.Core.UI {
     /// <summary>
@@ -29,7 +30,7 @@ namespace Cydalor.Core.UI {
             menu.data = data;
             menu.isVisible = true;
             menu.gameObject.SetActive(true);
-            menu.gameObject.SendMessage("OnMenuShow");
+            SendHook(menu, "OnMenuShow");
             StartCoroutine(_ShowMenu(menu, id, onShown));
         }
 
@@ -45,8 +46,15 @@ namespace Cydalor.Core.UI {
             }
             int id = BeginTransition(menu);
             menu.isVisible = false;
-            menu.gameObject.SendMessage("OnMenuHide");
+            SendHook(menu, "OnMenuHide");
             StartCoroutine(_HideMenu(menu, id, onHidden));
+        }
+
+        // As Unity's SendMessage with DontRequireReceiver: only a menu declaring the hook gets it.
+        static void SendHook(UIMenu menu, string hook) {
+            if(menu.GetType().GetMethod(hook, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null) {
+                menu.gameObject.SendMessage(hook);
+            }
         }
 
         int BeginTransition(UIMenu menu) {
@@ -62,7 +70,7 @@ namespace Cydalor.Core.UI {
             if(menu.transitionId != id) yield break;
             menu.inTransition = false;
 
-            menu.gameObject.SendMessage("PostMenuShow");
+            SendHook(menu, "PostMenuShow");
             if(onShown != null) onShown();
         }
 
