@@ -4,10 +4,9 @@ using System;
 using System.Collections.Generic;
 using Cydalor.Core;
 using Cydalor.Core.UI;
-using Cydalor.Core.Utility;
 using UnityEngine;
 
-static class Prefabs
+public static class Prefabs
 {
 	public static GameObject straw, storeTile, perfectEffect, boxBreak;
 	public static LevelBlock tutorialBlock, hills;
@@ -63,6 +62,7 @@ static class Prefabs
 		const float W = 6, H = 4.9f;
 		GameObject b = Prefab(name);
 		b.Add<BoxCollider2D>(c => { c.size = new Vector2(W, H); c.offset = new Vector2(W / 2, H / 2); });
+		Sprite(b.transform, "Ground", "Ground_" + theme, W, H, W / 2, H / 2);
 		Obj("Checkpoint", b.transform, W / 2, H + 0.1f).Add<Checkpoint>();
 		GameObject cave = Obj("OilCave", b.transform, W / 2 + 0.4f, pocketY + 5);
 		cave.Add<BoxCollider2D>(c => c.size = new Vector2(1.6f, pocketHeight));

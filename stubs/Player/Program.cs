@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Text;
 using Cydalor.Core.UI;
 using UnityEngine;
@@ -30,7 +31,6 @@ static class Program
 			string arg = w.Length > 1 ? w[1].Trim() : "";
 			if (w[0] == "quit") break;
 			if (w[0] == "screen") { PrintScreen(); continue; }
-			if (w[0] == "dbg") { foreach (GameObject g in Host.SceneObjects) Console.WriteLine("DBG " + g.name + " parent=" + (g.transform.parent == null ? "-" : g.transform.parent.name) + " act=" + g.activeInHierarchy + " pos=" + g.transform.position.x + "," + g.transform.position.y); continue; }
 			if (!Run(w[0], arg)) continue;
 			if (!Host.QuitRequested) Host.Frame();
 		}
@@ -138,14 +138,11 @@ static class Program
 			}
 			if (buttons.Count > 0) Console.WriteLine("  buttons: " + string.Join(" ", buttons));
 		}
-		bool header = false;
-		foreach (GameObject go in Host.SceneObjects)
-		{
-			if (shown.Contains(go) || !go.activeInHierarchy || !OnScreen(go.transform) || (go.GetComponent<tk2dTextMesh>() == null && go.GetComponent<tk2dSprite>() == null)) continue;
-			if (!header) Console.WriteLine("[Scene]");
-			header = true;
-			Print(go.transform, true);
-		}
+		// The world, left to right.
+		var world = Host.SceneObjects.Where(go => !shown.Contains(go) && go.activeInHierarchy && OnScreen(go.transform) &&
+			(go.GetComponent<tk2dTextMesh>() != null || go.GetComponent<tk2dSprite>() != null)).OrderBy(go => go.transform.position.x).ToList();
+		if (world.Count > 0) Console.WriteLine("[Scene]");
+		foreach (GameObject go in world) Print(go.transform, true);
 		if (Prime31.EtceteraAndroid.currentAlert != null) Console.WriteLine("[Alert] " + Prime31.EtceteraAndroid.currentAlert);
 		if (Prime31.EtceteraAndroid.progressDialog != null) Console.WriteLine("[Spinner] " + Prime31.EtceteraAndroid.progressDialog);
 	}

@@ -6,7 +6,7 @@ using Cydalor.Core.Utility;
 using UnityEngine;
 using static Prefabs;
 
-static class Scenes
+public static class Scenes
 {
 	public static void Register()
 	{
@@ -95,6 +95,7 @@ static class Scenes
 			s.overwriteENFontPosition = s.overwriteRUFontPosition = true;
 			s.ENFontPosition = text.transform.localPosition;
 			s.RUFontPosition = ruPosition;
+			text.font = s.fontForEN;
 		});
 		return text;
 	}
@@ -189,7 +190,7 @@ static class Scenes
 
 		m.StateList.Items.AddRange(new[] {
 			State("Show", new[] { choose, boxes }, new[] { reward, ad }), State("Hide", null),
-			State("SelectedBox", null, new[] { choose }), State("RewardedState", new[] { reward }),
+			State("SelectedBox", null, new[] { choose }), State("RewardedState", new[] { reward }, new[] { boxes }),
 			State("UnlockedPlayer", new[] { use }), State("UnlockedOil", null, new[] { use }),
 			State("RewardAdState", new[] { ad }, new[] { reward, boxes }) });
 	}

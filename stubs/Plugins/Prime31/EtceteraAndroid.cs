@@ -30,7 +30,7 @@ namespace Prime31 {
         }
 
         public static void showProgressDialog(string title, string message) {
-            progressDialog = title + ": " + message;
+            progressDialog = string.IsNullOrEmpty(title) ? message : title + ": " + message;
             Debug.Log("[Spinner] " + progressDialog);
         }
 
@@ -39,7 +39,7 @@ namespace Prime31 {
         }
 
         public static void shareWithNativeShareIntent(string text, string subject, string chooserTitle) {
-            Debug.Log("[Share] " + chooserTitle + ": " + subject + " - " + text);
+            Debug.Log("[Share] " + (string.IsNullOrEmpty(subject) ? "" : subject + ": ") + text);
         }
 
         public static void showEmailComposer(string toAddress, string subject, string text, bool isHTML) {

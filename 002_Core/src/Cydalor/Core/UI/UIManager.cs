@@ -9,7 +9,15 @@ namespace Cydalor.Core.UI {
     /// plays "Hide" (or "Show" reversed), deactivates the menu, raises OnClosed, then calls back.
     /// A new show/hide of a menu supersedes one still running.
     /// </summary>
-    public class UIManager: SingletonBehaviour<UIManager> {
+    public class UIManager: CoreBehaviour {
+        // Its own Main: SingletonBehaviour's stays null for good once a scene holding it has unloaded.
+        public static UIManager Main { get; private set; }
+
+        protected override void Awake() {
+            base.Awake();
+            Main = this;
+        }
+
         public T GetMenu<T>() where T: UIMenu {
             foreach(var menu in GetComponentsInChildren<UIMenu>(true)) {
                 T found = menu as T;
@@ -39,11 +47,8 @@ namespace Cydalor.Core.UI {
         }
         public void HideMenu<T>(Action onHidden) where T: UIMenu {
             T menu = GetMenu<T>();
-            if(!menu.isVisible) {
-                // Already hidden (or hiding).
-                if(onHidden != null) onHidden();
-                return;
-            }
+            // Already hidden (or hiding): nothing to do.
+            if(!menu.isVisible) return;
             int id = BeginTransition(menu);
             menu.isVisible = false;
             SendHook(menu, "OnMenuHide");
