@@ -21,12 +21,10 @@ namespace ChartboostSDK {
 
     public class CBSettings {
         public static CBSettings Instance { get; } = new CBSettings();
-        public string androidAppId, androidAppSecret, iOSAppId, iOSAppSecret;
+        public string androidAppId, androidAppSecret;
 
         public void SetAndroidAppId(string id) { androidAppId = id; }
         public void SetAndroidAppSecret(string secret) { androidAppSecret = secret; }
-        public void SetIOSAppId(string id) { iOSAppId = id; }
-        public void SetIOSAppSecret(string secret) { iOSAppSecret = secret; }
     }
 
     public class Chartboost {

@@ -1,0 +1,325 @@
+using System;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+// One test a job (JOBS.md), each through the player as a person types it.
+public class JobTests
+{
+	const string Played = "{\"TutorialViewed\":\"True\"";
+
+	static void InOrder(string text, params string[] parts)
+	{
+		int at = 0;
+		foreach (string part in parts)
+		{
+			int found = text.IndexOf(part, at, StringComparison.Ordinal);
+			Assert.True(found >= 0, "'" + part + "' missing (in order) in:\n" + text);
+			at = found + part.Length;
+		}
+	}
+
+	// The report and remote config server, answering with that config.
+	static ReportServer Server(string folder, string config)
+	{
+		File.WriteAllText(Path.Combine(folder, "remote.json"), config);
+		return new ReportServer(0, Path.Combine(folder, "reports"), Path.Combine(folder, "remote.json")).Start();
+	}
+
+	static string Proxy(ReportServer server)
+	{
+		return "http://127.0.0.1:" + server.Port;
+	}
+
+	[Fact]
+	public void Job01_BootStartsTheServicesThenThePlayScreen()
+	{
+		string folder = Directory.CreateTempSubdirectory("remote-").FullName;
+		using (ReportServer server = Server(folder, "{\"Ads\":{\"Settings\":{\"Boot\":{\"Providers\":[{\"ID\":\"UnityAd\"}]}}}}"))
+		using (var run = new PlayerRun(proxy: Proxy(server), args: "--scene Game"))
+		{
+			InOrder(run.Do("wait 10", "screen"), "Beginning from flow other than Boot", "Beginning Loading Flow", "Remote config loaded",
+				"signed in", "StartColdSession", "[Ad] Unity Ads video shown", "[PlayScreenMenu]", "buttons: PlayGame");
+			Assert.Contains("\"AppBootCount\":\"1\"", run.Prefs);
+			run.Restart();
+			InOrder(run.Do("wait 10", "screen"), "StartSession", "[Ad] Chartboost interstitial shown (Startup)", "[PlayScreenMenu]");
+			Assert.Contains("\"AppBootCount\":\"2\"", run.Prefs);
+		}
+		Directory.Delete(folder, true);
+	}
+
+	[Fact]
+	public void Job02_FirstPlayIsTheTutorial()
+	{
+		using (var run = new PlayerRun())
+		{
+			run.Do("wait 10", "tap PlayGame", "wait 1.5");
+			string first = run.Do("screen");
+			Assert.Contains("[TutorialMenu]", first);
+			Assert.DoesNotContain("QuitTutorial", first);
+			float[] straw = PlayerRun.Numbers(first, @"StrawArt: sprite Straw \S+ at \((\S+), (\S+)\)")[0];
+			Assert.Contains(PlayerRun.Numbers(first, @"Oil: sprite Oil \S+ at \((\S+), (\S+)\)"), o => o[0] == straw[0] && o[1] == straw[1]);
+			InOrder(run.Do("wait 6", "screen"), "[TutorialMenu]", "buttons: QuitTutorial");
+			Assert.Contains("\"TutorialViewed\":\"True\"", run.Prefs);
+			InOrder(run.Do("tap QuitTutorial", "wait 3", "tap ShowTutorial", "wait 1", "screen"), "[TutorialMenu]");
+		}
+	}
+
+	[Fact]
+	public void Job03_ARoundScoresHitsAndEndsOnAMiss()
+	{
+		using (var run = new PlayerRun(Played + "}"))
+		{
+			run.Do("wait 10", "tap PlayGame", "wait 2");
+			InOrder(run.Hit(), "PerfectHit", "ReportScore", "Oil_Coming");
+			InOrder(run.Do("screen"), "ScoreText: \"2\"", "BestTodayText: \"2\"", "BestEverText: \"2\"");
+			InOrder(run.Hit(0.35f) + run.Do("screen"), "ScoreText: \"3\"");
+			Assert.DoesNotContain("PerfectHit", run.Hit(0.35f));
+			string over = run.Do("hold 3", "wait 4", "screen");
+			InOrder(over, "GameOver [Score=4;", "[GameOverMenu]", "ScoreText: \"4\"", "BestTodayText: \"4\"", "BestEverText: \"4\"", "StrawArt: sprite Straw 0.2x8.0");
+			Assert.Contains("\"NumGamesPlayed\":\"1\"", run.Prefs);
+		}
+	}
+
+	[Fact]
+	public void Job04_BestEverPersistsAndBestTodayResetsOnANewDay()
+	{
+		string yesterday = DateTime.Today.AddHours(-1).Ticks.ToString();
+		using (var run = new PlayerRun(Played + ",\"HighScoreAllTime\":\"1\",\"HighScoreToday\":\"7\",\"TodaysBestScoreLastUpdate\":\"" + yesterday + "\"}"))
+		{
+			InOrder(run.Do("wait 10", "tap PlayGame", "wait 2", "screen"), "BestTodayText: \"0\"", "BestEverText: \"1\"");
+			Assert.DoesNotContain("NewBestText", run.Do("screen"));
+			InOrder(run.Hit() + run.Do("screen"), "ReportScore - leaderboard_best_ever", "NewBestText: \"New Best!\"", "BestEverText: \"2\"");
+			run.Miss();
+			run.Restart();
+			InOrder(run.Do("wait 10", "tap PlayGame", "wait 2", "screen"), "BestTodayText: \"2\"", "BestEverText: \"2\"");
+			InOrder(run.Do("tap GameUIMenu/OpenStore", "wait 2", "key Escape", "wait 2", "screen"), "[GameUIMenu]");
+			Assert.Contains("local player 2", run.Miss() + run.Do("tap ShowLeaderboard", "wait 1"));
+		}
+	}
+
+	[Fact]
+	public void Job05_GameOverMenuRestartsSharesAndGoesBack()
+	{
+		using (var run = new PlayerRun(Played + "}"))
+		{
+			run.Do("wait 10", "tap PlayGame", "wait 2");
+			run.Hit();
+			string over = run.Miss() + run.Do("tap ShareGame", "tap ShowLeaderboard", "wait 1", "tap RestartGame", "wait 3", "screen");
+			InOrder(over, "[GameOverMenu]", "[Share] I found oil 2 times!", "[Leaderboard] leaderboard_best_ever", "[GameUIMenu]");
+			Assert.DoesNotContain("[PlayScreenMenu]", over);
+			InOrder(run.Miss() + run.Do("tap GoToMainMenu", "wait 5", "screen"), "[GameOverMenu]", "[PlayScreenMenu]");
+			InOrder(run.Do("tap PlayGame", "wait 2") + run.Miss() + run.Do("key Escape", "wait 5", "screen"), "[GameOverMenu]", "[PlayScreenMenu]");
+		}
+	}
+
+	[Fact]
+	public void Job06_AdsShowAtBootAndBetweenRunsAndFailOver()
+	{
+		// The boot ad's first provider fails: the play screen comes anyway, and the next boot ad is the second provider's.
+		using (var run = new PlayerRun(Played + "}", "boot-ad-fails"))
+		{
+			string boot = run.Do("wait 10", "screen");
+			Assert.DoesNotContain("[Ad]", boot);
+			Assert.Contains("[PlayScreenMenu]", boot);
+			// Before TimeUntilFirstAd (30 s) no interstitial; after it one; then none until TimeBetweenAdsSeconds (120 s).
+			Assert.DoesNotContain("[Ad]", run.Do("tap PlayGame", "wait 2") + run.Miss());
+			InOrder(run.Do("tap RestartGame", "wait 30") + run.Miss() + run.Do("screen"), "[Ad] Chartboost interstitial shown (Default)", "[GameOverMenu]");
+			Assert.DoesNotContain("[Ad]", run.Do("tap RestartGame", "wait 60") + run.Miss());
+			Assert.Contains("[Ad] Chartboost interstitial shown (Default)", run.Do("tap RestartGame", "wait 60") + run.Miss());
+			InOrder(run.Do("tap GoToMainMenu", "wait 5", "screen"), "[Ad] Unity Ads video shown", "[PlayScreenMenu]");
+		}
+	}
+
+	[Fact]
+	public void Job07_RemoveAdsTurnsEveryAdOff()
+	{
+		using (var run = new PlayerRun(Played + "}", "paid"))
+		{
+			run.Do("wait 10", "tap PlayGame", "wait 2");
+			Assert.Contains("RemoveAdsText", run.Miss() + run.Do("screen"));
+			InOrder(run.Do("tap GameOverMenu/Purchase", "wait 2", "screen"), "[Store] buy Remove Ads for $1.99: paid", "[GameOverMenu]");
+			Assert.DoesNotContain("RemoveAdsText", run.Do("screen"));
+			Assert.Contains("\"AdsEnabled\":\"False\"", run.Prefs);
+			string later = run.Do("tap RestartGame", "wait 40") + run.Miss() + run.Do("tap GoToMainMenu", "wait 5", "tap OpenStore", "wait 2", "screen");
+			Assert.Contains("[StoreMenu]", later);
+			Assert.DoesNotContain("RemoveAdsText", later);
+			run.Restart();
+			string boot = run.Do("wait 10", "screen");
+			Assert.Contains("[PlayScreenMenu]", boot);
+			Assert.DoesNotContain("[Ad]", later + boot);
+		}
+	}
+
+	[Fact]
+	public void Job08_StoreBuysOrUsesCharacters()
+	{
+		using (var run = new PlayerRun(Played + ",\"PlayerUnlocked.Player02\":\"True\"}"))
+		{
+			InOrder(run.Do("wait 10", "tap OpenStore", "wait 2", "screen"), "[StoreMenu]", "Character: sprite Player00", "Use the Oil Kid", "BuyButtonText: \"Use\"");
+			InOrder(run.Do("swipe left", "wait 1", "screen"), "Character: sprite Player01", "Buy the Cowboy", "BuyButtonText: \"$0.99\"");
+			InOrder(run.Do("tap ChooseItem", "wait 1", "screen"), "[Alert] Purchase Error");
+			InOrder(run.Do("alert Ok", "swipe left", "wait 1", "screen"), "Use the Miner", "BuyButtonText: \"Use\"");
+			string used = run.Do("tap ChooseItem", "wait 5", "screen");
+			InOrder(used, "[PlayScreenMenu]", "[Scene]", "Character: sprite Player02");
+			Assert.DoesNotContain("[StoreMenu]", used);
+			InOrder(run.Do("tap OpenStore", "wait 2", "swipe right", "wait 1", "screen"), "Character: sprite Player01");
+			InOrder(run.Do("tap CloseStore", "wait 2", "screen"), "[PlayScreenMenu]");
+		}
+	}
+
+	[Fact]
+	public void Job09_RestorePurchasesShowsTheResult()
+	{
+		using (var run = new PlayerRun())
+		{
+			string restored = run.Do("wait 10", "tap RestorePurchases", "wait 1", "screen");
+			InOrder(restored, "[Spinner]", "[MessageMenu]", "Title: \"Purchases Restored\"");
+			Assert.DoesNotContain("[Spinner]", restored.Substring(restored.IndexOf("[MessageMenu]")));
+			Assert.DoesNotContain("[MessageMenu]", run.Do("tap CloseMessage", "wait 1", "screen"));
+		}
+	}
+
+	[Fact]
+	public void Job10_OilLevelsUpIntoRewards()
+	{
+		using (var run = new PlayerRun(Played + ",\"PlayerOil\":\"25\"}"))
+		{
+			InOrder(run.Do("wait 10", "tap PlayGame", "wait 2", "screen"), "NextUnlockText: \"Next Gift:\\n25/30\"", "PercentText: \"83%\"");
+			InOrder(run.Hit() + run.Do("screen"), "NextUnlockText: \"Next Gift:\\n5/50\"");
+			InOrder(run.Miss() + run.Do("screen"), "[RewardMenu]", "Choose a gift!");
+			string gift = run.Do("tap ChooseReward", "wait 3", "screen");
+			string name = PlayerRun.Match(gift, "Start playing with (.+)\\?");
+			InOrder(run.Do("tap CloseRewardMenuAndUseReward", "wait 1", "screen"), "[RewardMenu]", "RewardAdText");
+			InOrder(run.Do("tap WatchRewardAd", "wait 5", "screen"), "[Ad] Unity Ads video shown", "[RewardMenu]", "Choose a gift!");
+			InOrder(run.Do("tap ChooseReward", "wait 3", "tap CloseRewardMenu", "wait 2", "screen"), "[GameOverMenu]");
+			Assert.Contains("\"PlayerLevel\":\"2\"", run.Prefs);
+			InOrder(run.Do("tap RestartGame", "wait 3", "screen"), "[GameUIMenu]", "Character: sprite Player", name == null ? "?" : "");
+		}
+	}
+
+	[Fact]
+	public void Job11_RatePromoAfterARewardAndStorePromoEveryNRuns()
+	{
+		using (var run = new PlayerRun(Played + ",\"PlayerOil\":\"25\",\"NumGamesPlayed\":\"2\"}"))
+		{
+			run.Do("wait 10", "tap PlayGame", "wait 2");
+			run.Hit();
+			InOrder(run.Miss() + run.Do("tap ChooseReward", "wait 3", "tap CloseRewardMenu", "wait 1", "tap SkipRewardAd", "wait 2", "screen"), "[RatePromoMenu]", "[GameOverMenu]");
+			Assert.Contains("[Store] review page", run.Do("tap Rate", "wait 1"));
+			Assert.Contains("\"HasRatedGame\":\"True\"", run.Prefs);
+			string promo = run.Do("tap RestartGame", "wait 3") + run.Miss() + run.Do("screen");
+			string name = PlayerRun.Match(promo, "PlayerName: \"(.+)\"");
+			InOrder(promo, "[StorePromoMenu]", "[GameOverMenu]");
+			InOrder(run.Do("tap StorePromoMenu/OpenStore", "wait 2", "screen"), "[StoreMenu]", "Buy the " + name);
+		}
+	}
+
+	[Fact]
+	public void Job12_SettingsToggleAndMuteIsKept()
+	{
+		using (var run = new PlayerRun(Played + "}"))
+		{
+			Assert.Contains("[SettingsMenu]", run.Do("wait 10", "tap OpenSettingsMenu", "wait 1", "screen"));
+			Assert.DoesNotContain("[SettingsMenu]", run.Do("tap OpenSettingsMenu", "wait 1", "screen"));
+			Assert.DoesNotContain("[SettingsMenu]", run.Do("tap OpenSettingsMenu", "wait 1", "tap CloseSettingsMenu", "wait 1", "screen"));
+			string muted = run.Do("tap MuteGame", "tap OpenStore", "wait 2", "tap CloseStore", "wait 2", "screen");
+			Assert.DoesNotContain("[Sound]", muted);
+			Assert.Contains("MuteSprite: sprite SoundOff", muted);
+			run.Restart();
+			string boot = run.Do("wait 10", "screen");
+			Assert.Contains("MuteSprite: sprite SoundOff", boot);
+			Assert.DoesNotContain("[Sound]", boot);
+			InOrder(run.Do("tap MuteGame", "tap OpenStore", "wait 1", "screen"), "[Sound] MenuHide", "[StoreMenu]");
+		}
+	}
+
+	[Fact]
+	public void Job13_LanguagesChangeTextsAndAreKept()
+	{
+		using (var run = new PlayerRun(Played + "}"))
+		{
+			InOrder(run.Do("wait 10", "screen"), "\"Let's find some oil!\"", "PlayButtonText: \"PLAY\"");
+			InOrder(run.Do("tap OpenSettingsMenu", "tap SwichToLanguage_RU", "wait 1", "screen"), "(Font_RU)", "PlayButtonText: \"ИГРАТЬ\" (Font_RU)");
+			string jp = run.Do("tap SwichToLanguage_JP", "wait 1", "screen");
+			Assert.Contains("(Font_JP, scale 0.9)", jp);
+			Assert.DoesNotContain("ИГРАТЬ", jp);
+			run.Restart();
+			Assert.Contains("(Font_JP, scale 0.9)", run.Do("wait 10", "screen"));
+			InOrder(run.Do("tap OpenSettingsMenu", "tap SwichToLanguage_EN", "wait 1", "screen"), "\"Let's find some oil!\" (Font_EN)", "PlayButtonText: \"PLAY\" (Font_EN)");
+		}
+	}
+
+	[Fact]
+	public void Job14_LeaderboardAndAchievementsFromThePlayScreen()
+	{
+		using (var run = new PlayerRun())
+		{
+			InOrder(run.Do("wait 10", "tap ShowLeaderboard", "wait 1", "tap ShowAchievements", "wait 1"),
+				"[Leaderboard] leaderboard_best_ever (AllTime): local player no score", "[Achievements]");
+		}
+	}
+
+	[Fact]
+	public void Job15_BackKeyClosesOrAsksToQuit()
+	{
+		using (var run = new PlayerRun(Played + "}"))
+		{
+			InOrder(run.Do("wait 10", "key Escape", "wait 1", "screen"), "[PlayScreenMenu]", "[Alert] Exit: Are you sure you would like to exit? [Ok] [Cancel]");
+			Assert.DoesNotContain("[Alert]", run.Do("alert Cancel", "wait 1", "screen"));
+			InOrder(run.Do("tap OpenStore", "wait 2", "key Escape", "wait 2", "screen"), "[PlayScreenMenu]");
+			InOrder(run.Do("tap PlayGame", "wait 2") + run.Miss() + run.Do("key Escape", "wait 5", "screen"), "[GameOverMenu]", "[PlayScreenMenu]");
+			run.Do("key Escape", "wait 1", "alert Ok", "wait 1");
+			Assert.True(run.Ended);
+			run.Restart();
+			Assert.DoesNotContain("[PlayScreenMenu]", run.Do("wait 0.1", "key Escape", "wait 1"));
+			Assert.True(run.Ended);
+		}
+	}
+
+	[Fact]
+	public void Job16_LegacyBonusUnlocksEveryCharacterOnce()
+	{
+		using (var run = new PlayerRun("{\"RequestedUserSignIn\":1}"))
+		{
+			Assert.Contains("[Legacy Bonus] Awarded characters", run.Do("wait 10"));
+			for (int i = 1; i <= 15; i++) Assert.Contains("\"PlayerUnlocked.Player" + i.ToString("00") + "\":\"True\"", run.Prefs);
+			run.Restart();
+			Assert.DoesNotContain("[Legacy Bonus]", run.Do("wait 10"));
+		}
+		using (var fresh = new PlayerRun())
+		{
+			Assert.DoesNotContain("[Legacy Bonus]", fresh.Do("wait 10"));
+		}
+	}
+
+	[Fact]
+	public void Job17_LevelStreamsBlocksByGroupAndTheme()
+	{
+		// Two of the start group's templates off, and the deep group from the 5th block on (remote config).
+		string folder = Directory.CreateTempSubdirectory("remote-").FullName;
+		using (ReportServer server = Server(folder, "{\"Gameplay\":{\"DisabledBlockTemplates\":[\"Block_Shallow\",\"Block_Middle\"],\"BlockGroupStartingDistances\":{\"Deep\":4}}}"))
+		using (var run = new PlayerRun(Played + "}", proxy: Proxy(server)))
+		{
+			// The start group has one template left per theme: the theme's own (oil at y -2.5 or -3.5).
+			float first = OnlyOilDepth(run.Do("wait 10", "screen"));
+			Assert.Contains(first, new[] { -2.5f, -3.5f });
+			run.Do("tap PlayGame", "wait 2");
+			string ahead = run.Hit() + run.Hit() + run.Hit() + run.Hit() + run.Do("screen");
+			Assert.Contains("[Log] Active Group: 4", ahead);
+			string after = ahead.Substring(ahead.LastIndexOf("[Scene]"));
+			Assert.Contains("OilCaveSign: \"0\"", after);
+			Assert.Contains("OilCaveSign: \"10\"", after);
+			Assert.Contains(PlayerRun.Numbers(after, @"Oil: sprite Oil \S+ at \((\S+), (\S+)\)"), o => o[0] > 0);
+			float second = OnlyOilDepth(run.Miss() + run.Do("tap RestartGame", "wait 3", "screen"));
+			Assert.Equal(-6f, first + second);
+		}
+		Directory.Delete(folder, true);
+	}
+
+	static float OnlyOilDepth(string text)
+	{
+		text = text.Substring(text.LastIndexOf("[Scene]"));
+		return Assert.Single(PlayerRun.Numbers(text, @"Oil: sprite Oil \S+ at \(\S+, (\S+)\)").Select(o => o[0]).Distinct());
+	}
+}
