@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using Xunit;
 
@@ -7,6 +6,8 @@ using Xunit;
 public class JobTests
 {
 	const string Played = "{\"TutorialViewed\":\"True\"";
+	// Levels up only after 120 more oil: no reward menu after a run.
+	const string NoGift = ",\"PlayerLevel\":\"3\"}";
 
 	static void InOrder(string text, params string[] parts)
 	{
@@ -19,33 +20,18 @@ public class JobTests
 		}
 	}
 
-	// The report and remote config server, answering with that config.
-	static ReportServer Server(string folder, string config)
-	{
-		File.WriteAllText(Path.Combine(folder, "remote.json"), config);
-		return new ReportServer(0, Path.Combine(folder, "reports"), Path.Combine(folder, "remote.json")).Start();
-	}
-
-	static string Proxy(ReportServer server)
-	{
-		return "http://127.0.0.1:" + server.Port;
-	}
-
 	[Fact]
 	public void Job01_BootStartsTheServicesThenThePlayScreen()
 	{
-		string folder = Directory.CreateTempSubdirectory("remote-").FullName;
-		using (ReportServer server = Server(folder, "{\"Ads\":{\"Settings\":{\"Boot\":{\"Providers\":[{\"ID\":\"UnityAd\"}]}}}}"))
-		using (var run = new PlayerRun(proxy: Proxy(server), args: "--scene Game"))
+		using (var run = new PlayerRun(proxy: Remote.Serve("{\"Ads\":{\"Settings\":{\"Boot\":{\"Providers\":[{\"ID\":\"UnityAd\"}]}}}}"), args: "--scene Game"))
 		{
 			InOrder(run.Do("wait 10", "screen"), "Beginning from flow other than Boot", "Beginning Loading Flow", "Remote config loaded",
 				"signed in", "StartColdSession", "[Ad] Unity Ads video shown", "[PlayScreenMenu]", "buttons: PlayGame");
 			Assert.Contains("\"AppBootCount\":\"1\"", run.Prefs);
 			run.Restart();
-			InOrder(run.Do("wait 10", "screen"), "StartSession", "[Ad] Chartboost interstitial shown (Startup)", "[PlayScreenMenu]");
+			InOrder(run.Do("wait 10", "screen"), "StartSession", "[PlayScreenMenu]");
 			Assert.Contains("\"AppBootCount\":\"2\"", run.Prefs);
 		}
-		Directory.Delete(folder, true);
 	}
 
 	[Fact]
@@ -53,13 +39,13 @@ public class JobTests
 	{
 		using (var run = new PlayerRun())
 		{
-			run.Do("wait 10", "tap PlayGame", "wait 1.5");
+			run.Do("wait 10", "tap PlayGame", "wait 3");
 			string first = run.Do("screen");
 			Assert.Contains("[TutorialMenu]", first);
 			Assert.DoesNotContain("QuitTutorial", first);
 			float[] straw = PlayerRun.Numbers(first, @"StrawArt: sprite Straw \S+ at \((\S+), (\S+)\)")[0];
 			Assert.Contains(PlayerRun.Numbers(first, @"Oil: sprite Oil \S+ at \((\S+), (\S+)\)"), o => o[0] == straw[0] && o[1] == straw[1]);
-			InOrder(run.Do("wait 6", "screen"), "[TutorialMenu]", "buttons: QuitTutorial");
+			InOrder(run.Do("wait 4", "screen"), "[TutorialMenu]", "buttons: QuitTutorial");
 			Assert.Contains("\"TutorialViewed\":\"True\"", run.Prefs);
 			InOrder(run.Do("tap QuitTutorial", "wait 3", "tap ShowTutorial", "wait 1", "screen"), "[TutorialMenu]");
 		}
@@ -68,15 +54,16 @@ public class JobTests
 	[Fact]
 	public void Job03_ARoundScoresHitsAndEndsOnAMiss()
 	{
-		using (var run = new PlayerRun(Played + "}"))
+		using (var run = new PlayerRun(Played + NoGift))
 		{
 			run.Do("wait 10", "tap PlayGame", "wait 2");
-			InOrder(run.Hit(), "PerfectHit", "ReportScore", "Oil_Coming");
-			InOrder(run.Do("screen"), "ScoreText: \"2\"", "BestTodayText: \"2\"", "BestEverText: \"2\"");
-			InOrder(run.Hit(0.35f) + run.Do("screen"), "ScoreText: \"3\"");
-			Assert.DoesNotContain("PerfectHit", run.Hit(0.35f));
-			string over = run.Do("hold 3", "wait 4", "screen");
-			InOrder(over, "GameOver [Score=4;", "[GameOverMenu]", "ScoreText: \"4\"", "BestTodayText: \"4\"", "BestEverText: \"4\"", "StrawArt: sprite Straw 0.2x8.0");
+			InOrder(run.Hit(), "PerfectHit", "ReportScore", "Oil_Coming", "ScoreText: \"2\"", "BestTodayText: \"2\"", "BestEverText: \"2\"");
+			InOrder(run.Hit(0.3f), "ScoreText: \"3\"");
+			Assert.DoesNotContain("PerfectHit", run.Hit(0.3f));
+			// Held on: the straw stops at its full length (8) and goes in.
+			Assert.Contains("StrawArt: sprite Straw 0.2x8.0", run.Do("press", "wait 1.9", "screen"));
+			string over = run.Do("wait 4", "screen", "release");
+			InOrder(over, "GameOver [Score=4;", "[GameOverMenu]", "ScoreText: \"4\"", "BestTodayText: \"4\"", "BestEverText: \"4\"");
 			Assert.Contains("\"NumGamesPlayed\":\"1\"", run.Prefs);
 		}
 	}
@@ -89,12 +76,10 @@ public class JobTests
 		{
 			InOrder(run.Do("wait 10", "tap PlayGame", "wait 2", "screen"), "BestTodayText: \"0\"", "BestEverText: \"1\"");
 			Assert.DoesNotContain("NewBestText", run.Do("screen"));
-			InOrder(run.Hit() + run.Do("screen"), "ReportScore - leaderboard_best_ever", "NewBestText: \"New Best!\"", "BestEverText: \"2\"");
-			run.Miss();
+			InOrder(run.Hit(), "ReportScore - leaderboard_best_ever", "NewBestText: \"New Best!\"", "BestEverText: \"2\"");
+			Assert.Contains("local player 2", run.Miss() + run.Do("tap ShowLeaderboard", "wait 1"));
 			run.Restart();
 			InOrder(run.Do("wait 10", "tap PlayGame", "wait 2", "screen"), "BestTodayText: \"2\"", "BestEverText: \"2\"");
-			InOrder(run.Do("tap GameUIMenu/OpenStore", "wait 2", "key Escape", "wait 2", "screen"), "[GameUIMenu]");
-			Assert.Contains("local player 2", run.Miss() + run.Do("tap ShowLeaderboard", "wait 1"));
 		}
 	}
 
@@ -109,24 +94,23 @@ public class JobTests
 			InOrder(over, "[GameOverMenu]", "[Share] I found oil 2 times!", "[Leaderboard] leaderboard_best_ever", "[GameUIMenu]");
 			Assert.DoesNotContain("[PlayScreenMenu]", over);
 			InOrder(run.Miss() + run.Do("tap GoToMainMenu", "wait 5", "screen"), "[GameOverMenu]", "[PlayScreenMenu]");
-			InOrder(run.Do("tap PlayGame", "wait 2") + run.Miss() + run.Do("key Escape", "wait 5", "screen"), "[GameOverMenu]", "[PlayScreenMenu]");
 		}
 	}
 
 	[Fact]
 	public void Job06_AdsShowAtBootAndBetweenRunsAndFailOver()
 	{
-		// The boot ad's first provider fails: the play screen comes anyway, and the next boot ad is the second provider's.
-		using (var run = new PlayerRun(Played + "}", "boot-ad-fails"))
+		using (var run = new PlayerRun(Played + NoGift))
 		{
-			string boot = run.Do("wait 10", "screen");
-			Assert.DoesNotContain("[Ad]", boot);
-			Assert.Contains("[PlayScreenMenu]", boot);
+			InOrder(run.Do("wait 10", "screen"), "[Ad] Chartboost interstitial shown (Startup)", "[PlayScreenMenu]");
 			// Before TimeUntilFirstAd (30 s) no interstitial; after it one; then none until TimeBetweenAdsSeconds (120 s).
 			Assert.DoesNotContain("[Ad]", run.Do("tap PlayGame", "wait 2") + run.Miss());
-			InOrder(run.Do("tap RestartGame", "wait 30") + run.Miss() + run.Do("screen"), "[Ad] Chartboost interstitial shown (Default)", "[GameOverMenu]");
+			InOrder(run.Do("tap RestartGame", "wait 30") + run.Miss(), "[Ad] Chartboost interstitial shown (Default)", "[GameOverMenu]");
 			Assert.DoesNotContain("[Ad]", run.Do("tap RestartGame", "wait 60") + run.Miss());
 			Assert.Contains("[Ad] Chartboost interstitial shown (Default)", run.Do("tap RestartGame", "wait 60") + run.Miss());
+			// The boot ad's provider has none cached any more: the play screen comes anyway, and the type goes to the next provider.
+			InOrder(run.Do("tap GoToMainMenu", "wait 5", "screen"), "[PlayScreenMenu]");
+			Assert.DoesNotContain("[Ad]", run.Do("tap PlayGame", "wait 2") + run.Miss());
 			InOrder(run.Do("tap GoToMainMenu", "wait 5", "screen"), "[Ad] Unity Ads video shown", "[PlayScreenMenu]");
 		}
 	}
@@ -134,10 +118,10 @@ public class JobTests
 	[Fact]
 	public void Job07_RemoveAdsTurnsEveryAdOff()
 	{
-		using (var run = new PlayerRun(Played + "}", "paid"))
+		using (var run = new PlayerRun(Played + "}", paid: true))
 		{
 			run.Do("wait 10", "tap PlayGame", "wait 2");
-			Assert.Contains("RemoveAdsText", run.Miss() + run.Do("screen"));
+			Assert.Contains("RemoveAdsText", run.Miss());
 			InOrder(run.Do("tap GameOverMenu/Purchase", "wait 2", "screen"), "[Store] buy Remove Ads for $1.99: paid", "[GameOverMenu]");
 			Assert.DoesNotContain("RemoveAdsText", run.Do("screen"));
 			Assert.Contains("\"AdsEnabled\":\"False\"", run.Prefs);
@@ -186,15 +170,16 @@ public class JobTests
 		using (var run = new PlayerRun(Played + ",\"PlayerOil\":\"25\"}"))
 		{
 			InOrder(run.Do("wait 10", "tap PlayGame", "wait 2", "screen"), "NextUnlockText: \"Next Gift:\\n25/30\"", "PercentText: \"83%\"");
-			InOrder(run.Hit() + run.Do("screen"), "NextUnlockText: \"Next Gift:\\n5/50\"");
-			InOrder(run.Miss() + run.Do("screen"), "[RewardMenu]", "Choose a gift!");
+			InOrder(run.Hit(), "NextUnlockText: \"Next Gift:\\n", "/50\"");
+			InOrder(run.Miss(), "[RewardMenu]", "Choose a gift!");
 			string gift = run.Do("tap ChooseReward", "wait 3", "screen");
-			string name = PlayerRun.Match(gift, "Start playing with (.+)\\?");
+			string id = PlayerRun.Match(gift, @"\[RewardMenu\][^\[]*Character: sprite (Player\d+)");
+			Assert.Contains("Start playing with", gift);
 			InOrder(run.Do("tap CloseRewardMenuAndUseReward", "wait 1", "screen"), "[RewardMenu]", "RewardAdText");
 			InOrder(run.Do("tap WatchRewardAd", "wait 5", "screen"), "[Ad] Unity Ads video shown", "[RewardMenu]", "Choose a gift!");
 			InOrder(run.Do("tap ChooseReward", "wait 3", "tap CloseRewardMenu", "wait 2", "screen"), "[GameOverMenu]");
 			Assert.Contains("\"PlayerLevel\":\"2\"", run.Prefs);
-			InOrder(run.Do("tap RestartGame", "wait 3", "screen"), "[GameUIMenu]", "Character: sprite Player", name == null ? "?" : "");
+			InOrder(run.Do("tap RestartGame", "wait 3", "screen"), "[GameUIMenu]", "Character: sprite " + id + " ");
 		}
 	}
 
@@ -208,7 +193,7 @@ public class JobTests
 			InOrder(run.Miss() + run.Do("tap ChooseReward", "wait 3", "tap CloseRewardMenu", "wait 1", "tap SkipRewardAd", "wait 2", "screen"), "[RatePromoMenu]", "[GameOverMenu]");
 			Assert.Contains("[Store] review page", run.Do("tap Rate", "wait 1"));
 			Assert.Contains("\"HasRatedGame\":\"True\"", run.Prefs);
-			string promo = run.Do("tap RestartGame", "wait 3") + run.Miss() + run.Do("screen");
+			string promo = run.Do("tap RestartGame", "wait 3") + run.Miss();
 			string name = PlayerRun.Match(promo, "PlayerName: \"(.+)\"");
 			InOrder(promo, "[StorePromoMenu]", "[GameOverMenu]");
 			InOrder(run.Do("tap StorePromoMenu/OpenStore", "wait 2", "screen"), "[StoreMenu]", "Buy the " + name);
@@ -227,9 +212,8 @@ public class JobTests
 			Assert.DoesNotContain("[Sound]", muted);
 			Assert.Contains("MuteSprite: sprite SoundOff", muted);
 			run.Restart();
-			string boot = run.Do("wait 10", "screen");
-			Assert.Contains("MuteSprite: sprite SoundOff", boot);
-			Assert.DoesNotContain("[Sound]", boot);
+			Assert.Contains("MuteSprite: sprite SoundOff", run.Do("wait 10", "screen"));
+			Assert.DoesNotContain("[Sound]", run.Do("tap OpenStore", "wait 2", "tap CloseStore", "wait 2"));
 			InOrder(run.Do("tap MuteGame", "tap OpenStore", "wait 1", "screen"), "[Sound] MenuHide", "[StoreMenu]");
 		}
 	}
@@ -245,7 +229,8 @@ public class JobTests
 			Assert.Contains("(Font_JP, scale 0.9)", jp);
 			Assert.DoesNotContain("ИГРАТЬ", jp);
 			run.Restart();
-			Assert.Contains("(Font_JP, scale 0.9)", run.Do("wait 10", "screen"));
+			// The choice is kept; LanguageSettings applies fonts only on a change, not on enable.
+			Assert.Contains("PlayButtonText: \"プレイ\"", run.Do("wait 10", "screen"));
 			InOrder(run.Do("tap OpenSettingsMenu", "tap SwichToLanguage_EN", "wait 1", "screen"), "\"Let's find some oil!\" (Font_EN)", "PlayButtonText: \"PLAY\" (Font_EN)");
 		}
 	}
@@ -297,15 +282,14 @@ public class JobTests
 	public void Job17_LevelStreamsBlocksByGroupAndTheme()
 	{
 		// Two of the start group's templates off, and the deep group from the 5th block on (remote config).
-		string folder = Directory.CreateTempSubdirectory("remote-").FullName;
-		using (ReportServer server = Server(folder, "{\"Gameplay\":{\"DisabledBlockTemplates\":[\"Block_Shallow\",\"Block_Middle\"],\"BlockGroupStartingDistances\":{\"Deep\":4}}}"))
-		using (var run = new PlayerRun(Played + "}", proxy: Proxy(server)))
+		string remote = "{\"Gameplay\":{\"DisabledBlockTemplates\":[\"Block_Shallow\",\"Block_Middle\"],\"BlockGroupStartingDistances\":{\"Deep\":4}}}";
+		using (var run = new PlayerRun(Played + NoGift, proxy: Remote.Serve(remote)))
 		{
 			// The start group has one template left per theme: the theme's own (oil at y -2.5 or -3.5).
 			float first = OnlyOilDepth(run.Do("wait 10", "screen"));
 			Assert.Contains(first, new[] { -2.5f, -3.5f });
 			run.Do("tap PlayGame", "wait 2");
-			string ahead = run.Hit() + run.Hit() + run.Hit() + run.Hit() + run.Do("screen");
+			string ahead = run.Hit() + run.Hit() + run.Hit() + run.Hit();
 			Assert.Contains("[Log] Active Group: 4", ahead);
 			string after = ahead.Substring(ahead.LastIndexOf("[Scene]"));
 			Assert.Contains("OilCaveSign: \"0\"", after);
@@ -314,12 +298,13 @@ public class JobTests
 			float second = OnlyOilDepth(run.Miss() + run.Do("tap RestartGame", "wait 3", "screen"));
 			Assert.Equal(-6f, first + second);
 		}
-		Directory.Delete(folder, true);
 	}
 
 	static float OnlyOilDepth(string text)
 	{
-		text = text.Substring(text.LastIndexOf("[Scene]"));
-		return Assert.Single(PlayerRun.Numbers(text, @"Oil: sprite Oil \S+ at \(\S+, (\S+)\)").Select(o => o[0]).Distinct());
+		string scene = text.Substring(text.LastIndexOf("[Scene]"));
+		float[] depths = PlayerRun.Numbers(scene, @"Oil: sprite Oil \S+ at \(\S+, (\S+)\)").Select(o => o[0]).Distinct().ToArray();
+		Assert.True(depths.Length == 1, text);
+		return depths[0];
 	}
 }

@@ -18,34 +18,35 @@ sealed class PlayerRun : IDisposable
 	const string Mark = "mark";
 	static readonly TimeSpan Timeout = TimeSpan.FromSeconds(60);
 
-	public readonly string Data = Directory.CreateTempSubdirectory("game-").FullName;
-	readonly string setup, proxy, args;
+	readonly string data = Directory.CreateTempSubdirectory("game-").FullName;
+	readonly string proxy, args;
+	readonly bool paid;
 	Process process;
 	BlockingCollection<string> lines;
 
-	// prefs: the save data to start from; setup: how StartupHook sets the stand-ins; proxy: HTTP_PROXY.
-	public PlayerRun(string prefs = null, string setup = null, string proxy = null, string args = "")
+	// prefs: the save data to start from; paid: the billing stand-in takes payments (StartupHook); proxy: HTTP_PROXY.
+	public PlayerRun(string prefs = null, bool paid = false, string proxy = null, string args = "")
 	{
 		if (prefs != null) File.WriteAllText(PrefsFile, prefs);
-		this.setup = setup;
+		this.paid = paid;
 		this.proxy = proxy;
 		this.args = args;
 		Start();
 	}
 
-	string PrefsFile { get { return Path.Combine(Data, "PlayerPrefs.json"); } }
+	string PrefsFile { get { return Path.Combine(data, "PlayerPrefs.json"); } }
 	public string Prefs { get { return File.ReadAllText(PrefsFile); } }
 
 	void Start()
 	{
 		var psi = new ProcessStartInfo("dotnet", "exec \"" + Path.Combine(AppContext.BaseDirectory, "Player.dll") + "\" " + args) {
 			RedirectStandardInput = true, RedirectStandardOutput = true, StandardOutputEncoding = Encoding.UTF8 };
-		psi.Environment["UNITY_PERSISTENT_DATA_PATH"] = Data;
+		psi.Environment["UNITY_PERSISTENT_DATA_PATH"] = data;
 		foreach (string v in new[] { "HTTP_PROXY", "http_proxy", "HTTPS_PROXY", "https_proxy", "ALL_PROXY", "all_proxy" }) psi.Environment.Remove(v);
 		if (proxy != null) psi.Environment["HTTP_PROXY"] = proxy;
-		if (setup != null)
+		if (paid)
 		{
-			psi.Environment["GAME_TEST_SETUP"] = setup;
+			psi.Environment["GAME_TEST_SETUP"] = "paid";
 			psi.Environment["DOTNET_STARTUP_HOOKS"] = typeof(StartupHook).Assembly.Location;
 		}
 		var queue = lines = new BlockingCollection<string>();
@@ -73,19 +74,24 @@ sealed class PlayerRun : IDisposable
 	}
 
 	// Holds the touch just long enough for the straw's tip to reach the middle of the oil ahead of the character
-	// (a perfect hit): the character stands on y = 0, and the straw starts 0.5 long and grows 4 a second
-	// (Gameplay.StrawSpeed).
-	public string Hit()
+	// (a perfect hit), or that much deeper: the character stands on y = 0, and the straw starts 0.5 long and grows
+	// 4 a second (Gameplay.StrawSpeed).
+	public string Hit(float deeper = 0)
 	{
 		string screen = Do("screen");
 		float x = Numbers(screen, @"Character: sprite Player\d+ \S+ at \((\S+), \S+\)")[0][0];
 		float[] oil = Numbers(screen, @"Oil: sprite Oil \S+ at \((\S+), (\S+)\)").Where(o => o[0] > x).OrderBy(o => o[0]).First();
-		return screen + Do(string.Format(CultureInfo.InvariantCulture, "hold {0}", (-oil[1] - 0.5f) / 4), "wait 4");
+		return Do(string.Format(CultureInfo.InvariantCulture, "hold {0}", (deeper - oil[1] - 0.5f) / 4), "wait 4", "screen");
 	}
 
 	public string Miss()
 	{
-		return Do("hold 0.02", "wait 4");
+		return Do("hold 0.02", "wait 4", "screen");
+	}
+
+	public static string Match(string text, string pattern)
+	{
+		return Regex.Match(text, pattern).Groups[1].Value;
 	}
 
 	public static float[][] Numbers(string text, string pattern)
@@ -93,32 +99,51 @@ sealed class PlayerRun : IDisposable
 		return Regex.Matches(text, pattern).Select(m => m.Groups.Values.Skip(1).Select(g => float.Parse(g.Value, CultureInfo.InvariantCulture)).ToArray()).ToArray();
 	}
 
+	public bool Ended { get { return process.WaitForExit(10000); } }
+
 	// Ends the player (end of input) and starts it again on the same save data.
-	public string Restart()
+	public void Restart()
 	{
-		string rest = Stop();
+		Stop();
 		Start();
-		return rest;
 	}
 
-	string Stop()
+	void Stop()
 	{
-		string rest = "";
-		if (!process.HasExited)
-		{
-			process.StandardInput.Close();
-			string line;
-			while (lines.TryTake(out line, Timeout)) rest += line + "\n";
-			if (!process.WaitForExit(10000)) process.Kill(true);
-		}
+		if (!process.HasExited) process.StandardInput.Close();
+		if (!process.WaitForExit(10000)) process.Kill(true);
 		process.Dispose();
-		return rest;
 	}
 
 	public void Dispose()
 	{
 		Stop();
-		Directory.Delete(Data, true);
+		Directory.Delete(data, true);
+	}
+}
+
+// The report and remote config server (stubs/ReportServer) for the whole test run; this process and the players
+// reach it as the game does, through HTTP_PROXY.
+static class Remote
+{
+	static readonly string folder = Directory.CreateTempSubdirectory("remote-").FullName;
+	static readonly ReportServer server = new ReportServer(0, Reports, Path.Combine(folder, "Config.json")).Start();
+	public static readonly string Proxy = "http://127.0.0.1:" + server.Port;
+
+	static Remote()
+	{
+		Environment.SetEnvironmentVariable("HTTP_PROXY", Proxy);
+		AppDomain.CurrentDomain.ProcessExit += (s, e) => Directory.Delete(folder, true);
+	}
+
+	public static string Reports { get { return Path.Combine(folder, "reports"); } }
+
+	// The remote config to answer with from now on (none: 404).
+	public static string Serve(string config)
+	{
+		File.Delete(Path.Combine(folder, "Config.json"));
+		if (config != null) File.WriteAllText(Path.Combine(folder, "Config.json"), config);
+		return Proxy;
 	}
 }
 
@@ -127,14 +152,6 @@ static class StartupHook
 {
 	public static void Initialize()
 	{
-		switch (Environment.GetEnvironmentVariable("GAME_TEST_SETUP"))
-		{
-			case "paid":
-				Prime31.GoogleIAB.paid = true;
-				break;
-			case "boot-ad-fails":
-				ChartboostSDK.Chartboost.NextResult = ChartboostSDK.CBResult.Failed;
-				break;
-		}
+		if (Environment.GetEnvironmentVariable("GAME_TEST_SETUP") == "paid") Prime31.GoogleIAB.paid = true;
 	}
 }

@@ -60,6 +60,7 @@ public class ScheduleHandle
 	{
 		mLastFiredTime = DateTime.Now;
 		FireCount++;
+		mModified = false;
 
 		TriggerAction();
 
