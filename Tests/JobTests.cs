@@ -57,6 +57,9 @@ public class JobTests
 		using (var run = new PlayerRun(Played + NoGift))
 		{
 			run.Do("wait 10", "tap PlayGame", "wait 2");
+			// A press over a button (the store's, there before the first touch) does not grow the straw; letting go taps it.
+			InOrder(run.Do("press OpenStore", "wait 1", "screen", "release", "wait 2", "screen"), "StrawArt: sprite Straw 0.2x0.5", "[StoreMenu]");
+			run.Do("tap CloseStore", "wait 3");
 			InOrder(run.Hit(), "PerfectHit", "ReportScore", "Oil_Coming", "ScoreText: \"2\"", "BestTodayText: \"2\"", "BestEverText: \"2\"");
 			InOrder(run.Hit(0.3f), "ScoreText: \"3\"");
 			Assert.DoesNotContain("PerfectHit", run.Hit(0.3f));
@@ -108,17 +111,22 @@ public class JobTests
 			InOrder(run.Do("tap RestartGame", "wait 30") + run.Miss(), "[Ad] Chartboost interstitial shown (Default)", "[GameOverMenu]");
 			Assert.DoesNotContain("[Ad]", run.Do("tap RestartGame", "wait 60") + run.Miss());
 			Assert.Contains("[Ad] Chartboost interstitial shown (Default)", run.Do("tap RestartGame", "wait 60") + run.Miss());
-			// The boot ad's provider has none cached any more: the play screen comes anyway, and the type goes to the next provider.
-			InOrder(run.Do("tap GoToMainMenu", "wait 5", "screen"), "[PlayScreenMenu]");
-			Assert.DoesNotContain("[Ad]", run.Do("tap PlayGame", "wait 2") + run.Miss());
-			InOrder(run.Do("tap GoToMainMenu", "wait 5", "screen"), "[Ad] Unity Ads video shown", "[PlayScreenMenu]");
+		}
+		// Chartboost has no boot ad (its preload is its first cache: interstitials go to Unity Ads): the play screen comes
+		// without it, and the boot ad moves to Unity Ads for the next time.
+		using (var run = new PlayerRun(Played + NoGift, "nocache", Remote.Serve("{\"Ads\":{\"Settings\":{\"Interstitial\":{\"Providers\":[{\"ID\":\"UnityAd\"}]}}}}")))
+		{
+			string boot = run.Do("wait 10", "screen");
+			Assert.Contains("[PlayScreenMenu]", boot);
+			Assert.DoesNotContain("[Ad]", boot);
+			InOrder(run.Do("tap PlayGame", "wait 2") + run.Miss() + run.Do("tap GoToMainMenu", "wait 5", "screen"), "[Ad] Unity Ads video shown", "[PlayScreenMenu]");
 		}
 	}
 
 	[Fact]
 	public void Job07_RemoveAdsTurnsEveryAdOff()
 	{
-		using (var run = new PlayerRun(Played + "}", paid: true))
+		using (var run = new PlayerRun(Played + "}", setup: "paid"))
 		{
 			run.Do("wait 10", "tap PlayGame", "wait 2");
 			Assert.Contains("RemoveAdsText", run.Miss());

@@ -19,16 +19,15 @@ sealed class PlayerRun : IDisposable
 	static readonly TimeSpan Timeout = TimeSpan.FromSeconds(60);
 
 	readonly string data = Directory.CreateTempSubdirectory("game-").FullName;
-	readonly string proxy, args;
-	readonly bool paid;
+	readonly string setup, proxy, args;
 	Process process;
 	BlockingCollection<string> lines;
 
-	// prefs: the save data to start from; paid: the billing stand-in takes payments (StartupHook); proxy: HTTP_PROXY.
-	public PlayerRun(string prefs = null, bool paid = false, string proxy = null, string args = "")
+	// prefs: the save data to start from; setup: how the stand-ins start (StartupHook); proxy: HTTP_PROXY.
+	public PlayerRun(string prefs = null, string setup = null, string proxy = null, string args = "")
 	{
 		if (prefs != null) File.WriteAllText(PrefsFile, prefs);
-		this.paid = paid;
+		this.setup = setup;
 		this.proxy = proxy;
 		this.args = args;
 		Start();
@@ -44,9 +43,9 @@ sealed class PlayerRun : IDisposable
 		psi.Environment["UNITY_PERSISTENT_DATA_PATH"] = data;
 		foreach (string v in new[] { "HTTP_PROXY", "http_proxy", "HTTPS_PROXY", "https_proxy", "ALL_PROXY", "all_proxy" }) psi.Environment.Remove(v);
 		if (proxy != null) psi.Environment["HTTP_PROXY"] = proxy;
-		if (paid)
+		if (setup != null)
 		{
-			psi.Environment["GAME_TEST_SETUP"] = "paid";
+			psi.Environment["GAME_TEST_SETUP"] = setup;
 			psi.Environment["DOTNET_STARTUP_HOOKS"] = typeof(StartupHook).Assembly.Location;
 		}
 		var queue = lines = new BlockingCollection<string>();
@@ -148,10 +147,13 @@ static class Remote
 }
 
 // Loaded into the player through DOTNET_STARTUP_HOOKS before it starts: sets the stand-ins as only tests may.
+// "paid": the billing stand-in takes payments; "nocache": the first ad Chartboost caches fails to load.
 static class StartupHook
 {
 	public static void Initialize()
 	{
-		if (Environment.GetEnvironmentVariable("GAME_TEST_SETUP") == "paid") Prime31.GoogleIAB.paid = true;
+		string setup = Environment.GetEnvironmentVariable("GAME_TEST_SETUP");
+		if (setup == "paid") Prime31.GoogleIAB.paid = true;
+		if (setup == "nocache") ChartboostSDK.Chartboost.NextResult = ChartboostSDK.CBResult.NotCached;
 	}
 }

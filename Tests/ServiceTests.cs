@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
+using ChartboostSDK;
 using Cydalor.Core;
 using Cydalor.Core.Ads;
 using Cydalor.Core.Event;
 using Cydalor.Core.UI;
 using UnityEngine;
+using UnityEngine.Advertisements;
 using Xunit;
 
 // The rules of the services around the round: menus, ads and purchases.
@@ -84,74 +86,43 @@ public class ServiceTests : InProcess
 		Assert.DoesNotContain("closed", menu.log);
 	}
 
-	// An ad network answering at once: shows, or has none.
-	class Network : AdProvider
+	// The game's networks registered as it does (and one switched off); an interstitial goes to Chartboost twice, then
+	// to Unity Ads once, and moves on after two failures. A round preloads it (as a restart does), shows it (as a game
+	// over does) and notes who showed it (only a finished Unity Ads video rewards) or "none".
+	[Fact]
+	public void AnAdTypeMovesToTheNextProviderAfterItsFailuresAndItsDisplayCount()
 	{
-		public bool hasAds = true;
-		public int shown;
-
-		public override void Init() { initCompleteDelegate(this); }
-		public override void HandleAdPreloadRequest(string token, string adType, Dictionary<string, object> p) { adPreloadSucceededDelegate(token); }
-		public override void HandleAdRequest(string token, string adType, Dictionary<string, object> p)
-		{
-			if (!hasAds)
-			{
-				adUnavailableDelegate(token);
-				return;
-			}
-			shown++;
-			adDisplayedDelegate(token);
-			adClosedDelegate(token, false, null);
-		}
-	}
-
-	AdManager Ads(out Network first, out Network second)
-	{
-		Config("{\"Ads\":{\"NumFailsBeforeNextProvider\":2,\"Providers\":{\"Off\":{\"Enabled\":false}},\"Settings\":{\"Interstitial\":{\"Providers\":" +
-			"[{\"ID\":\"First\",\"TimesDisplayed\":2},{\"ID\":\"Second\",\"TimesDisplayed\":1}]}}}}");
+		Config("{\"Ads\":{\"NumFailsBeforeNextProvider\":2,\"Providers\":{\"Off\":{\"Enabled\":false},\"Chartboost\":{\"AndroidAppID\":\"a\",\"AndroidAppSignature\":\"s\"}," +
+			"\"UnityAd\":{\"AndroidGameID\":\"g\",\"Interstitial\":{\"AndroidZoneID\":\"z\"}}},\"Settings\":{\"Interstitial\":{\"Providers\":" +
+			"[{\"ID\":\"Chartboost\",\"TimesDisplayed\":2},{\"ID\":\"UnityAd\",\"TimesDisplayed\":1}]}}}}");
 		var ads = Make<AdManager>();
-		ads.RegisterAdProvider(first = new Network(), "First");
-		ads.RegisterAdProvider(second = new Network(), "Second");
-		ads.RegisterAdProvider(new Network(), "Off");
-		return ads;
-	}
-
-	[Fact]
-	public void AnAdTypeMovesToTheNextProviderAfterItsDisplayCount()
-	{
-		Network first, second;
-		AdManager ads = Ads(out first, out second);
-		int closed = 0, unavailable = 0;
-		ads.ShowAd("Interstitial", null, (r, p) => closed++, () => unavailable++);
-		Assert.Equal(1, unavailable);
+		ads.RegisterAdProvider(new UnityAdProvider(), "UnityAd");
+		ads.RegisterAdProvider(new ChartboostAdProvider(), "Chartboost");
+		ads.RegisterAdProvider(new UnityAdProvider(), "Off");
 		Assert.False(ads.IsProviderRegistered("Off"));
-		ads.Init(() => { }, () => { });
-		var order = new List<int>();
-		for (int i = 0; i < 5; i++)
+		var order = new List<string>();
+		void Round()
 		{
-			int before = first.shown;
-			ads.ShowAd("Interstitial", null, (r, p) => closed++, () => unavailable++);
-			order.Add(first.shown > before ? 1 : 2);
-			Assert.Equal(i, closed);
-			Frames(1);
+			ads.PreloadAd("Interstitial");
+			Frames(2);
+			ads.ShowAd("Interstitial", null, (rewarded, p) => order.Add(rewarded ? "UnityAd" : "Chartboost"), () => order.Add("none"));
+			Host.RunSeconds(3);
 		}
-		Assert.Equal(new[] { 1, 1, 2, 1, 1 }, order);
-		Assert.Equal(5, closed);
-		Assert.Throws<KeyNotFoundException>(() => ads.ShowAd("Boot", null, null, null));
-	}
-
-	[Fact]
-	public void AnAdTypeMovesToTheNextProviderAfterItsFailures()
-	{
-		Network first, second;
-		AdManager ads = Ads(out first, out second);
+		Round();
 		ads.Init(() => { }, () => { });
-		first.hasAds = false;
-		int unavailable = 0;
-		for (int i = 0; i < 3; i++) ads.ShowAd("Interstitial", null, null, () => unavailable++);
-		Frames(1);
-		Assert.Equal(2, unavailable);
-		Assert.Equal(1, second.shown);
+		Chartboost.NextResult = CBResult.NotCached;
+		Round();
+		Chartboost.NextResult = CBResult.NotCached;
+		Round();
+		Round();
+		Round();
+		Round();
+		Advertisement.NextResult = ShowResult.Failed;
+		Round();
+		Round();
+		Round();
+		Assert.Equal(new[] { "none", "none", "none", "UnityAd", "Chartboost", "Chartboost", "none", "UnityAd", "Chartboost" }, order);
+		Assert.Throws<KeyNotFoundException>(() => ads.ShowAd("Boot", null, null, null));
 	}
 
 	[Fact]

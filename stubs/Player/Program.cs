@@ -37,6 +37,8 @@ static class Program
 	}
 
 	static Vector3 Centre { get { return new Vector3(Screen.width / 2f, Screen.height / 2f, 0); } }
+	static Vector3 touch;
+	static tk2dUIItem pressed;
 
 	// False (with an error line) when the command can't be done.
 	static bool Run(string cmd, string arg)
@@ -52,10 +54,16 @@ static class Program
 				for (int i = 0; i < (int)f && !Host.QuitRequested; i++) Host.Frame();
 				return true;
 			case "press":
-				Host.SetMouse(true, Centre);
+				// Over a button: the touch lands on its collider's centre (its position) and lifting it taps the button.
+				pressed = null;
+				if (arg.Length > 0 && (pressed = FindButton(arg)) == null) return false;
+				touch = pressed != null ? ScreenPoint(pressed.transform.position) : Centre;
+				Host.SetMouse(true, touch);
 				return true;
 			case "release":
-				Host.SetMouse(false, Centre);
+				Host.SetMouse(false, touch);
+				if (pressed != null) pressed.SimulateClick();
+				pressed = null;
 				return true;
 			case "hold" when number:
 				Host.SetMouse(true, Centre);
@@ -82,20 +90,16 @@ static class Program
 				return false;
 			case "tap":
 				tk2dUIItem item = FindButton(arg);
-				if (item == null)
-				{
-					Console.WriteLine("error: no button " + arg + " on the screen");
-					return false;
-				}
+				if (item == null) return false;
 				item.SimulateClick();
 				return true;
 		}
 		Console.WriteLine("error: unknown command: " + (cmd + " " + arg).Trim() +
-			" (wait S, frames N, tap NAME|Menu/NAME, press, release, hold S, swipe left|right, key Escape, alert BUTTON, screen, quit)");
+			" (wait S, frames N, tap NAME|Menu/NAME, press [NAME], release, hold S, swipe left|right, key Escape, alert BUTTON, screen, quit)");
 		return false;
 	}
 
-	// An active button on the screen named NAME, or Menu/NAME: under the menu of that name.
+	// An active button on the screen named NAME, or Menu/NAME: under the menu of that name; none: null, with an error line.
 	static tk2dUIItem FindButton(string path)
 	{
 		int slash = path.LastIndexOf('/');
@@ -108,15 +112,23 @@ static class Program
 			if (m != null && !m.IsVisible()) continue;
 			if (menu == null || (m != null && m.name == menu)) return item;
 		}
+		Console.WriteLine("error: no button " + path + " on the screen");
 		return null;
+	}
+
+	// Where a world point shows on the screen, through the main camera.
+	static Vector3 ScreenPoint(Vector3 p)
+	{
+		Camera cam = Camera.main;
+		Vector3 d = p - cam.transform.position;
+		float h = cam.orthographicSize, w = h * Screen.width / Screen.height;
+		return new Vector3((d.x / w + 1) / 2 * Screen.width, (d.y / h + 1) / 2 * Screen.height, 0);
 	}
 
 	static bool OnScreen(Transform t)
 	{
-		Camera cam = Camera.main;
-		Vector3 d = t.position - cam.transform.position;
-		float h = cam.orthographicSize, w = h * Screen.width / Screen.height;
-		return Math.Abs(d.x) <= w && Math.Abs(d.y) <= h;
+		Vector3 s = ScreenPoint(t.position);
+		return s.x >= 0 && s.x <= Screen.width && s.y >= 0 && s.y <= Screen.height;
 	}
 
 	// Every visible menu with its texts, sprites and buttons; then the rest of the scene on screen; then the system UI.

@@ -25,7 +25,6 @@ namespace UnityEngine
 
         public static void Quit() { Host.QuitRequested = true; }
 
-        public static void OpenURL(string url) { Debug.Log("[OpenURL] " + url); }
 
         public static string persistentDataPath
         {
@@ -102,7 +101,6 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
         public static bool GetMouseButton(int button) { return button == 0 && down; }
         public static bool GetMouseButtonDown(int button) { return button == 0 && down && !wasDown; }
-        public static bool GetMouseButtonUp(int button) { return button == 0 && !down && wasDown; }
     }
 
     // Kept in a file under persistentDataPath, written on every change, read on first use.
@@ -148,11 +146,6 @@ namespace UnityEngine
         {
             Prefs[key] = value;
             Save();
-        }
-
-        public static void DeleteKey(string key)
-        {
-            if (Prefs.Remove(key)) Save();
         }
     }
 
