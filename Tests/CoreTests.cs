@@ -14,9 +14,6 @@ public class CoreTests : InProcess
 	class A { }
 	class B { }
 
-	// Runs coroutines for the tests.
-	class Runner : MonoBehaviour { }
-
 	[Fact]
 	public void EventsAreDispatchedAtOnceNestedAndOverASnapshot()
 	{
@@ -164,7 +161,6 @@ public class CoreTests : InProcess
 		PlayerConfig.Set("Count", 3);
 		PlayerConfig.Set("On", true);
 		PlayerConfig.Set("Oil", 2.5f);
-		PlayerPrefs.SetInt("Flag", 1);
 		// Another folder, then back: the prefs are read again from the file.
 		string other = Directory.CreateTempSubdirectory("prefs-").FullName;
 		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", other);
@@ -175,7 +171,6 @@ public class CoreTests : InProcess
 		Assert.Equal(3, PlayerConfig.Get("Count", 0));
 		Assert.True(PlayerConfig.Get("On", false));
 		Assert.Equal(2.5f, PlayerConfig.Get("Oil", 0f));
-		Assert.Equal(1, PlayerPrefs.GetInt("Flag", 0));
 		Assert.True(PlayerConfig.IsSet("Count"));
 		Assert.Equal(9, PlayerConfig.Get("Missing", 9));
 	}

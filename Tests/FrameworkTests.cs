@@ -12,8 +12,6 @@ using Object = UnityEngine.Object;
 // Job 18: the framework as a library, each part through its own code (the scheduler and tasks: CoreTests).
 public class FrameworkTests : InProcess
 {
-	class Runner : MonoBehaviour { }
-
 	class Provider : AnalyticsProvider
 	{
 		public List<string> log = new List<string>();

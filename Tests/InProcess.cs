@@ -11,6 +11,9 @@ public abstract class InProcess : IDisposable
 	readonly string data = Directory.CreateTempSubdirectory("prefs-").FullName;
 	readonly List<Object> made = new List<Object>();
 
+	// Runs coroutines for the tests.
+	protected class Runner : MonoBehaviour { }
+
 	protected InProcess()
 	{
 		Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", data);

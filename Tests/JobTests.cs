@@ -61,12 +61,13 @@ public class JobTests
 			InOrder(run.Do("press OpenStore", "wait 1", "screen", "release", "wait 2", "screen"), "StrawArt: sprite Straw 0.2x0.5", "[StoreMenu]");
 			run.Do("tap CloseStore", "wait 3");
 			InOrder(run.Hit(), "PerfectHit", "ReportScore", "Oil_Coming", "ScoreText: \"2\"", "BestTodayText: \"2\"", "BestEverText: \"2\"");
-			InOrder(run.Hit(0.3f), "ScoreText: \"3\"");
-			Assert.DoesNotContain("PerfectHit", run.Hit(0.3f));
+			string near = run.Hit(0.3f);
+			InOrder(near, "ScoreText: \"3\"");
+			Assert.DoesNotContain("PerfectHit", near);
 			// Held on: the straw stops at its full length (8) and goes in.
 			Assert.Contains("StrawArt: sprite Straw 0.2x8.0", run.Do("press", "wait 1.9", "screen"));
 			string over = run.Do("wait 4", "screen", "release");
-			InOrder(over, "GameOver [Score=4;", "[GameOverMenu]", "ScoreText: \"4\"", "BestTodayText: \"4\"", "BestEverText: \"4\"");
+			InOrder(over, "GameOver [Score=3;", "[GameOverMenu]", "ScoreText: \"3\"", "BestTodayText: \"3\"", "BestEverText: \"3\"");
 			Assert.Contains("\"NumGamesPlayed\":\"1\"", run.Prefs);
 		}
 	}

@@ -8,7 +8,6 @@ public class RemoveAdsHandler : PurchaseHandler
 	public override void FulfillPurchase(PurchaseItem purchase)
 	{
 		PlayerConfig.Set<bool>("AdsEnabled", false);
-		PlayerConfig.Save();
 		GetContext().GetEventDispatcher().DispatchEvent(new AdsDisabledEvent());
 	}
 

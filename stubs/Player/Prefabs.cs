@@ -8,15 +8,16 @@ using UnityEngine;
 
 public static class Prefabs
 {
-	public static GameObject straw, storeTile, perfectEffect, boxBreak;
+	public static GameObject storeTile, perfectEffect, boxBreak;
 	public static LevelBlock tutorialBlock, hills;
 	public static List<LevelBlock> blocks = new List<LevelBlock>();
 
-	static readonly HashSet<GameObject> roots = new HashSet<GameObject>();
+	// Every prefab object: what is made under one is a prefab object too.
+	static readonly HashSet<GameObject> prefabObjects = new HashSet<GameObject>();
 
 	public static void Create()
 	{
-		straw = Prefab("Straw");
+		GameObject straw = Prefab("Straw");
 		Transform art = Sprite(straw.transform, "StrawArt", "Straw", 0.2f, 1).transform;
 		straw.Add<Straw>(s => { s.art = art; s.length = 0.5f; });
 
@@ -39,9 +40,7 @@ public static class Prefabs
 		storeTile.Add<PlayerStoreTile>(t => { t.playerSpawnPoint = tilePlayer; t.playerStaticSpriteSpawnPoint = tileSprite; });
 
 		perfectEffect = Prefab("PerfectEffect");
-		perfectEffect.Add<ParticleSystem>();
 		boxBreak = Prefab("BoxBreak");
-		boxBreak.Add<ParticleSystem>();
 
 		// Ground blocks: 6 wide, from the screen's bottom edge (y -5) up to y -0.1; the player stands at y 0.
 		// The oil pocket sits under the checkpoint, 0.4 ahead (where the straw goes in).
@@ -75,21 +74,19 @@ public static class Prefabs
 
 	// ---- helpers (scene objects while a scene is built; prefab children under a prefab) ----
 
-	public static GameObject Prefab(string name)
+	public static GameObject Prefab(string name, Transform parent = null)
 	{
-		GameObject go = Host.NewPrefab(name);
-		roots.Add(go);
+		GameObject go = Host.NewPrefab(name, parent);
+		prefabObjects.Add(go);
 		return go;
 	}
 
 	public static GameObject Obj(string name, Transform parent = null, float x = 0, float y = 0)
 	{
-		Transform root = parent;
-		while (root != null && root.parent != null) root = root.parent;
 		GameObject go;
-		if (root != null && roots.Contains(root.gameObject))
+		if (parent != null && prefabObjects.Contains(parent.gameObject))
 		{
-			go = Host.NewPrefab(name, parent);
+			go = Prefab(name, parent);
 		}
 		else
 		{

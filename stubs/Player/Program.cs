@@ -25,7 +25,7 @@ static class Program
 		while (!Host.QuitRequested && (line = Console.ReadLine()) != null)
 		{
 			line = line.Trim();
-			if (line.Length == 0 || line.StartsWith("#")) continue;
+			if (line.Length == 0) continue;
 			if (Console.IsInputRedirected) Console.WriteLine("> " + line);
 			string[] w = line.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
 			string arg = w.Length > 1 ? w[1].Trim() : "";
@@ -141,7 +141,7 @@ static class Program
 			if (m == null || !go.activeInHierarchy) continue;
 			Console.WriteLine("[" + go.name + "]");
 			var buttons = new List<string>();
-			foreach (Transform t in Tree(go.transform))
+			foreach (Transform t in go.GetComponentsInChildren<Transform>(true))
 			{
 				shown.Add(t.gameObject);
 				if (!t.gameObject.activeInHierarchy || !OnScreen(t)) continue;
@@ -157,13 +157,6 @@ static class Program
 		foreach (GameObject go in world) Print(go.transform, true);
 		if (Prime31.EtceteraAndroid.currentAlert != null) Console.WriteLine("[Alert] " + Prime31.EtceteraAndroid.currentAlert);
 		if (Prime31.EtceteraAndroid.progressDialog != null) Console.WriteLine("[Spinner] " + Prime31.EtceteraAndroid.progressDialog);
-	}
-
-	static IEnumerable<Transform> Tree(Transform t)
-	{
-		yield return t;
-		for (int i = 0; i < t.childCount; i++)
-			foreach (Transform c in Tree(t.GetChild(i))) yield return c;
 	}
 
 	static Vector3 Scale(Transform t)

@@ -211,21 +211,20 @@ public static class Scenes
 		Button(m, "OpenStore", -5, -3);
 	}
 
-	// A buyable item: a StoreItem whose button calls its Purchase.
-	static GameObject Buyable(Transform parent, string purchaseID, float x, float y)
+	// The remove-ads item: a StoreItem whose button calls its Purchase.
+	static GameObject RemoveAds(Transform parent, float x, float y)
 	{
 		GameObject group = Obj("RemoveAds", parent, x, y);
 		Text(group.transform, "RemoveAdsText", "Remove Ads", 0, 0.7f);
-		var item = Obj("Purchase", group.transform).Add<StoreItem>(s => s.purchaseID = purchaseID);
-		tk2dTextMesh price = Text(Button(item, "Purchase", 0, 0).transform, "PriceText", "", 0, 0);
-		item.priceText = price;
+		var item = Obj("Purchase", group.transform).Add<StoreItem>(s => s.purchaseID = "remove_ads");
+		item.priceText = Text(Button(item, "Purchase", 0, 0).transform, "PriceText", "", 0, 0);
 		return group;
 	}
 
 	static void GameOver(Transform ui)
 	{
 		var m = Menu<GameOverMenu>(ui);
-		GameObject removeAds = Buyable(m.transform, "remove_ads", 6, -2);
+		GameObject removeAds = RemoveAds(m.transform, 6, -2);
 		m.StateList.Items.AddRange(new[] { State("HideDisableAdsButton", null, new[] { removeAds }), State("ShowDisableAdsButton", new[] { removeAds }) });
 		Text(m.transform, "GameOverText", "Game Over", 0, 3.5f);
 		m.scoreText = Text(m.transform, "ScoreText", "", 0, 2.5f);
@@ -246,7 +245,7 @@ public static class Scenes
 		m.unlockTitleText = Text(m.transform, "UnlockTitleText", "", 0, 3.5f);
 		m.unlockPlayerComment = Text(m.transform, "UnlockPlayerComment", "", 0, 2.5f);
 		m.buyButtonText = Text(Button(m, "ChooseItem", 0, -3).transform, "BuyButtonText", "", 0, 0);
-		m.removeAdsText = Buyable(m.transform, "remove_ads", 6, -3.5f);
+		m.removeAdsText = RemoveAds(m.transform, 6, -3.5f);
 		Button(m, "CloseStore", -7.5f, 4);
 	}
 

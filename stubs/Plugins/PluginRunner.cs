@@ -18,8 +18,9 @@ internal class PluginRunner : MonoBehaviour {
     }
 
     private void Update() {
-        List<KeyValuePair<float, Action>> due = queue.FindAll(e => Time.time > e.Key);
-        queue.RemoveAll(e => Time.time > e.Key);
+        Predicate<KeyValuePair<float, Action>> isDue = e => Time.time > e.Key;
+        List<KeyValuePair<float, Action>> due = queue.FindAll(isDue);
+        queue.RemoveAll(isDue);
         foreach (KeyValuePair<float, Action> e in due) {
             e.Value();
         }

@@ -7,27 +7,25 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 
-public sealed class ReportServer : IDisposable {
+public sealed class ReportServer {
     private static readonly Encoding Bytes = Encoding.Latin1; // one char per byte, so bodies round-trip
     private readonly TcpListener listener;
     private readonly string reportsDir, configFile;
+    private Task accepting;
 
-    public ReportServer(int port, string reportsDir, string configFile = null) {
+    public ReportServer(int port, string reportsDir, string configFile) {
         listener = new TcpListener(IPAddress.Loopback, port); // port 0: a free one
         this.reportsDir = reportsDir;
         this.configFile = configFile;
     }
 
     public int Port => ((IPEndPoint)listener.LocalEndpoint).Port;
-    public Task Running { get; private set; }
 
     public ReportServer Start() {
         listener.Start();
-        Running = AcceptLoop();
+        accepting = AcceptLoop();
         return this;
     }
-
-    public void Dispose() => listener.Stop();
 
     public static void Main(string[] args) {
         int port = 8099;
@@ -37,15 +35,14 @@ public sealed class ReportServer : IDisposable {
             else if (args[i] == "--reports") reports = args[i + 1];
             else if (args[i] == "--config") config = args[i + 1];
         }
-        using ReportServer server = new ReportServer(port, reports, config).Start();
+        ReportServer server = new ReportServer(port, reports, config).Start();
         Console.WriteLine($"Report server on http://127.0.0.1:{server.Port} (reports: {Path.GetFullPath(reports)}, config: {config ?? "none"})");
-        server.Running.Wait();
+        server.accepting.Wait();
     }
 
     private async Task AcceptLoop() {
         while (true) {
-            TcpClient client;
-            try { client = await listener.AcceptTcpClientAsync(); } catch (Exception) { return; } // stopped
+            TcpClient client = await listener.AcceptTcpClientAsync();
             _ = Task.Run(() => Serve(client));
         }
     }
@@ -74,7 +71,7 @@ public sealed class ReportServer : IDisposable {
                 string saved = SaveReport(contentType, body);
                 status = saved != null ? 200 : 400;
                 reply = saved != null ? "OK" : "No report";
-            } else if (request[0] == "GET" && path == "/Config.json" && configFile != null && File.Exists(configFile)) {
+            } else if (request[0] == "GET" && path == "/Config.json" && File.Exists(configFile)) {
                 status = 200;
                 type = "application/json";
                 reply = File.ReadAllText(configFile);

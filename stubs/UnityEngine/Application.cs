@@ -25,7 +25,6 @@ namespace UnityEngine
 
         public static void Quit() { Host.QuitRequested = true; }
 
-
         public static string persistentDataPath
         {
             get
@@ -44,10 +43,10 @@ namespace UnityEngine
 
     public sealed class Debug
     {
-        public static void Log(object message) { Write(LogType.Log, "Log", message); }
-        public static void Log(object message, Object context) { Write(LogType.Log, "Log", message); }
-        public static void LogWarning(object message) { Write(LogType.Warning, "Warning", message); }
-        public static void LogError(object message) { Write(LogType.Error, "Error", message); }
+        public static void Log(object message) { Write(LogType.Log, message); }
+        public static void Log(object message, Object context) { Write(LogType.Log, message); }
+        public static void LogWarning(object message) { Write(LogType.Warning, message); }
+        public static void LogError(object message) { Write(LogType.Error, message); }
 
         internal static void LogException(Exception e)
         {
@@ -56,10 +55,10 @@ namespace UnityEngine
             Application.RaiseLog(text, LogType.Exception, e.StackTrace ?? "");
         }
 
-        static void Write(LogType type, string label, object message)
+        static void Write(LogType type, object message)
         {
             string text = message == null ? "Null" : message.ToString();
-            Console.WriteLine("[" + label + "] " + text);
+            Console.WriteLine("[" + type + "] " + text);
             Application.RaiseLog(text, type, null);
         }
     }

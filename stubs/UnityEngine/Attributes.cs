@@ -7,8 +7,7 @@ namespace UnityEngine
     public class HideInInspector : Attribute { }
     public class HeaderAttribute : PropertyAttribute
     {
-        public readonly string header;
-        public HeaderAttribute(string header) { this.header = header; }
+        public HeaderAttribute(string header) { }
     }
     public sealed class SerializeField : Attribute { }
 }

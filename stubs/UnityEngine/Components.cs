@@ -1,5 +1,4 @@
 // Stands in for the Unity engine (headless, deterministic): cameras and the renderer stand-in (no pixels), assets, animator.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -85,7 +84,7 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        [NonSerialized] internal Renderer owner;
+        internal Renderer owner;
         public Texture mainTexture { get; set; }
 
         internal Material(Material source)
@@ -99,14 +98,12 @@ namespace UnityEngine
     public sealed class RenderTexture : Texture
     {
         public readonly int width, height, depth;
-        public readonly RenderTextureFormat format;
 
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
         {
             this.width = width;
             this.height = height;
             this.depth = depth;
-            this.format = format;
         }
     }
 
@@ -118,14 +115,9 @@ namespace UnityEngine
 
     public sealed class Shader : Object
     {
-        static readonly Dictionary<string, Shader> shaders = new Dictionary<string, Shader>();
         static readonly Dictionary<string, Texture> globalTextures = new Dictionary<string, Texture>();
 
-        public static Shader Find(string name)
-        {
-            if (!shaders.TryGetValue(name, out Shader s)) shaders[name] = s = new Shader { name = name };
-            return s;
-        }
+        public static Shader Find(string name) { return new Shader { name = name }; }
 
         public static void SetGlobalTexture(string propertyName, Texture tex) { globalTextures[propertyName] = tex; }
 
@@ -135,13 +127,11 @@ namespace UnityEngine
         }
     }
 
-    // Stores the parameters; no animation clips are played.
+    // No animation clips are played, so the parameters drive nothing.
     public sealed class Animator : Behaviour
     {
-        [NonSerialized] readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
-
-        public void SetBool(string name, bool value) { parameters[name] = value; }
-        public void SetFloat(string name, float value) { parameters[name] = value; }
+        public void SetBool(string name, bool value) { }
+        public void SetFloat(string name, float value) { }
     }
 
     public sealed class ParticleSystem : Component { }

@@ -62,13 +62,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public T[] GetComponents<T>()
-        {
-            var found = new List<T>();
-            foreach (Component c in components) if (c is T t) found.Add(t);
-            return found.ToArray();
-        }
-
         public T GetComponentInChildren<T>()
         {
             T[] all = GetComponentsInChildren<T>();
@@ -127,17 +120,12 @@ namespace UnityEngine
 
     public class Component : Object
     {
-        [NonSerialized] GameObject owner;
-
-        public GameObject gameObject { get { return owner; } internal set { owner = value; } }
-        public Transform transform { get { return owner.transform; } }
-        public T GetComponent<T>() { return owner.GetComponent<T>(); }
-        public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
-        public T GetComponentInChildren<T>() { return owner.GetComponentInChildren<T>(); }
-        public T[] GetComponentsInChildren<T>() { return owner.GetComponentsInChildren<T>(); }
-        public T[] GetComponentsInChildren<T>(bool includeInactive) { return owner.GetComponentsInChildren<T>(includeInactive); }
-        public T GetComponentInParent<T>() { return owner.GetComponentInParent<T>(); }
-        public void SendMessage(string methodName, object value = null) { owner.SendMessage(methodName, value); }
+        [field: NonSerialized] public GameObject gameObject { get; internal set; }
+        public Transform transform { get { return gameObject.transform; } }
+        public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
+        public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
+        public T[] GetComponentsInChildren<T>(bool includeInactive) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
+        public T GetComponentInParent<T>() { return gameObject.GetComponentInParent<T>(); }
     }
 
     public class Behaviour : Component
@@ -161,17 +149,15 @@ namespace UnityEngine
     {
         [NonSerialized] Transform parentTransform;
         [NonSerialized] internal readonly List<Transform> children = new List<Transform>();
-        Vector3 localPos;
         Quaternion localRot = Quaternion.identity;
-        Vector3 localScl = Vector3.one;
 
-        public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
-        public Vector3 localScale { get { return localScl; } set { localScl = value; } }
+        public Vector3 localPosition { get; set; }
+        public Vector3 localScale { get; set; } = Vector3.one;
 
         public Vector3 position
         {
-            get { return parent == null ? localPos : parent.TransformPoint(localPos); }
-            set { localPos = parent == null ? value : parent.InverseTransformPoint(value); }
+            get { return parent == null ? localPosition : parent.TransformPoint(localPosition); }
+            set { localPosition = parent == null ? value : parent.InverseTransformPoint(value); }
         }
 
         public Quaternion rotation
@@ -180,13 +166,9 @@ namespace UnityEngine
             set { localRot = parent == null ? value : Inverse(parent.rotation) * value; }
         }
 
-        internal Vector3 lossyScale { get { return parent == null ? localScl : Mul(parent.lossyScale, localScl); } }
+        internal Vector3 lossyScale { get { return parent == null ? localScale : Mul(parent.lossyScale, localScale); } }
 
         public Vector3 right { get { return rotation * Vector3.right; } }
-
-        public int childCount { get { return children.Count; } }
-
-        public Transform GetChild(int index) { return children[index]; }
 
         // Setting the parent keeps the world position, rotation and scale.
         public Transform parent
@@ -199,7 +181,7 @@ namespace UnityEngine
                 Attach(value);
                 position = p;
                 rotation = r;
-                localScl = value == null ? s : Div(s, value.lossyScale);
+                localScale = value == null ? s : Div(s, value.lossyScale);
                 Runtime.Refresh(gameObject, true);
             }
         }
@@ -214,14 +196,14 @@ namespace UnityEngine
 
         internal Vector3 TransformPoint(Vector3 point)
         {
-            Vector3 p = localPos + localRot * Mul(localScl, point);
+            Vector3 p = localPosition + localRot * Mul(localScale, point);
             return parent == null ? p : parent.TransformPoint(p);
         }
 
         public Vector3 InverseTransformPoint(Vector3 position)
         {
             Vector3 p = parent == null ? position : parent.InverseTransformPoint(position);
-            return Div(Inverse(localRot) * (p - localPos), localScl);
+            return Div(Inverse(localRot) * (p - localPosition), localScale);
         }
 
         static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }

@@ -35,7 +35,6 @@ namespace UnityEngine
         public WWW(string url) : this(url, null) { }
         public WWW(string url, WWWForm form) { task = Send(url, form); }
 
-        public bool isDone { get { return task.IsCompleted; } }
         public string error { get; private set; }
         public string text { get; private set; } = "";
 

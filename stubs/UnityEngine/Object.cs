@@ -45,21 +45,14 @@ namespace UnityEngine
             if (obj) Runtime.pendingDestroy.Add(obj);
         }
 
-        public static void DontDestroyOnLoad(Object target)
-        {
-            GameObject go = target as GameObject ?? ((Component)target).gameObject;
-            go.keepOnLoad = true;
-        }
+        public static void DontDestroyOnLoad(Object target) { GameObjectOf(target).keepOnLoad = true; }
 
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return Clone(original, position, rotation);
-        }
+        static GameObject GameObjectOf(Object o) { return o as GameObject ?? ((Component)o).gameObject; }
 
         public static T Instantiate<T>(T original) where T : Object
         {
-            Transform t = (original as GameObject ?? ((Component)(Object)original).gameObject).transform;
-            return (T)Clone(original, t.position, t.rotation);
+            Transform t = GameObjectOf(original).transform;
+            return (T)Instantiate(original, t.position, t.rotation);
         }
 
         public static Object[] FindObjectsOfType(Type type)
@@ -77,9 +70,9 @@ namespace UnityEngine
         }
 
         // Deep-clones the hierarchy; references into it are remapped to the clone, others are shared.
-        static Object Clone(Object original, Vector3 position, Quaternion rotation)
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
-            GameObject source = original as GameObject ?? ((Component)original).gameObject;
+            GameObject source = GameObjectOf(original);
             var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             GameObject root = CloneTree(source, null, map);
             foreach (var pair in map)

@@ -7,38 +7,33 @@ namespace UnityEngine
     {
         public Vector3 point { get; internal set; }
         public float distance { get; internal set; }
-        public Collider collider { get; internal set; }
     }
 
     public struct RaycastHit2D
     {
-        public Vector2 point { get; internal set; }
         public float distance { get; internal set; }
         public Collider2D collider { get; internal set; }
     }
 
     public class Collider : Component
     {
-        public bool enabled { get; set; } = true;
-
         internal virtual Bounds WorldBounds() { return default(Bounds); }
 
         // Rays starting inside the box do not hit it (as in Unity's 3D physics).
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
         {
             hitInfo = default(RaycastHit);
-            if (!enabled || !gameObject.activeInHierarchy || !WorldBounds().IntersectRay(ray, out float d) || d < 0 || d > maxDistance) return false;
-            hitInfo = new RaycastHit { point = ray.GetPoint(d), distance = d, collider = this };
+            if (!gameObject.activeInHierarchy || !WorldBounds().IntersectRay(ray, out float d) || d < 0 || d > maxDistance) return false;
+            hitInfo = new RaycastHit { point = ray.GetPoint(d), distance = d };
             return true;
         }
     }
 
     public class BoxCollider : Collider
     {
-        public Vector3 center { get; set; }
         public Vector3 size { get; set; } = Vector3.one;
 
-        internal override Bounds WorldBounds() { return Physics.Box(transform, center, size); }
+        internal override Bounds WorldBounds() { return Physics.Box(transform, Vector3.zero, size); }
     }
 
     public class Collider2D : Behaviour
@@ -113,7 +108,7 @@ namespace UnityEngine
                     var flat = new Bounds(new Vector3(b.center.x, b.center.y, 0), new Vector3(b.size.x, b.size.y, 1));
                     if (!flat.IntersectRay(ray, out float d)) continue;
                     d = Math.Max(d, 0);
-                    if (best.collider == null || d < best.distance) best = new RaycastHit2D { point = ray.GetPoint(d), distance = d, collider = col };
+                    if (best.collider == null || d < best.distance) best = new RaycastHit2D { distance = d, collider = col };
                 }
             }
             return best;

@@ -111,7 +111,7 @@ namespace UnityEngine
                 b.awoken = true;
                 Send(b, "Awake");
             }
-            bool want = go.activeInHierarchy && b.enabled && !b.destroyed;
+            bool want = go.activeInHierarchy && b.enabled;
             if (want != b.live)
             {
                 b.live = want;
@@ -231,14 +231,8 @@ namespace UnityEngine
                 pendingLevel = null;
                 foreach (GameObject go in objects.ToArray())
                     if (go.transform.parent == null && !go.keepOnLoad) DestroyNow(go);
-                Compact();
                 LoadScene(name, true);
             }
-            Compact();
-        }
-
-        static void Compact()
-        {
             objects.RemoveAll(o => o.destroyed);
             behaviours.RemoveAll(b => b.destroyed);
         }
@@ -298,12 +292,7 @@ namespace UnityEngine
     // For the player and the tests: scenes built in code, prefabs, frames and input.
     public static class Host
     {
-        public static void RegisterScene(string name, Action build)
-        {
-            int i = Runtime.scenes.FindIndex(s => s.Key == name);
-            if (i >= 0) Runtime.scenes[i] = new KeyValuePair<string, Action>(name, build);
-            else Runtime.scenes.Add(new KeyValuePair<string, Action>(name, build));
-        }
+        public static void RegisterScene(string name, Action build) { Runtime.scenes.Add(new KeyValuePair<string, Action>(name, build)); }
 
         // An object outside the scene (children get local position zero): no messages until instantiated.
         public static GameObject NewPrefab(string name, Transform parent = null)

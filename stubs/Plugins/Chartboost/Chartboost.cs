@@ -14,10 +14,10 @@ namespace ChartboostSDK {
         public override string ToString() { return name; }
     }
 
-    public enum CBImpressionError { Internal, NoAdFound }
+    public enum CBImpressionError { NoAdFound }
 
-    // Host/test side: how the next cache or show goes.
-    internal enum CBResult { Finished, Skipped, Failed, NotCached }
+    // Host/test side: whether the next cache fails (a show in between clears it).
+    internal enum CBResult { Finished, NotCached }
 
     public class CBSettings {
         public static CBSettings Instance { get; } = new CBSettings();
@@ -28,7 +28,7 @@ namespace ChartboostSDK {
     }
 
     public class Chartboost {
-        private const float kWatchSeconds = 2f, kSkipSeconds = 0.5f;
+        private const float kWatchSeconds = 2f;
 
         public static event Action<CBLocation, CBImpressionError> didFailToLoadInterstitial;
         public static event Action<CBLocation> didDismissInterstitial;
@@ -46,9 +46,7 @@ namespace ChartboostSDK {
 
         public static void cacheInterstitial(CBLocation location) {
             bool fail = NextResult == CBResult.NotCached;
-            if (fail) {
-                NextResult = CBResult.Finished;
-            }
+            NextResult = CBResult.Finished;
             PluginRunner.After(0f, () => {
                 if (fail) {
                     didFailToLoadInterstitial?.Invoke(location, CBImpressionError.NoAdFound);
@@ -60,11 +58,10 @@ namespace ChartboostSDK {
         }
 
         public static void showInterstitial(CBLocation location) {
-            CBResult result = NextResult;
             NextResult = CBResult.Finished;
             PluginRunner.After(0f, () => {
-                if (result == CBResult.Failed || !cached.Remove(location)) {
-                    didFailToLoadInterstitial?.Invoke(location, result == CBResult.Failed ? CBImpressionError.Internal : CBImpressionError.NoAdFound);
+                if (!cached.Remove(location)) {
+                    didFailToLoadInterstitial?.Invoke(location, CBImpressionError.NoAdFound);
                     return;
                 }
                 if (shouldDisplayInterstitial != null && !shouldDisplayInterstitial(location)) {
@@ -72,7 +69,7 @@ namespace ChartboostSDK {
                 }
                 Debug.Log("[Ad] Chartboost interstitial shown (" + location + ")");
                 didDisplayInterstitial?.Invoke(location);
-                PluginRunner.After(result == CBResult.Skipped ? kSkipSeconds : kWatchSeconds, () => {
+                PluginRunner.After(kWatchSeconds, () => {
                     Debug.Log("[Ad] Chartboost interstitial closed (" + location + ")");
                     didDismissInterstitial?.Invoke(location);
                     didCloseInterstitial?.Invoke(location);

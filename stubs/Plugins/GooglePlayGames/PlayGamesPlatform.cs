@@ -5,9 +5,9 @@ using UnityEngine;
 using GooglePlayGames.BasicApi;
 
 namespace GooglePlayGames.BasicApi {
-    public enum LeaderboardTimeSpan { Daily = 1, Weekly = 2, AllTime = 3 }
+    public enum LeaderboardTimeSpan { AllTime = 3 }
 
-    public enum UIStatus { Valid = 1, InternalError = -2, NotAuthorized = -3 }
+    public enum UIStatus { Valid = 1, NotAuthorized = -3 }
 
     public struct PlayGamesClientConfiguration {
         public bool EnableSavedGames;

@@ -6,7 +6,6 @@ using UnityEngine;
 namespace Prime31 {
     public class GooglePurchase {
         public string productId;
-        public string orderId;
     }
 
     public class GoogleSkuInfo {
@@ -34,29 +33,22 @@ namespace Prime31 {
         // Google Play billing response codes.
         private const int kItemUnavailable = 4, kError = 6;
 
-        // The store's catalog: product id, title, price, description.
-        private static readonly string[][] catalog = {
-            new[] { "remove_ads", "Remove Ads", "$1.99", "Removes the ads." },
-            new[] { "player_01", "Character 1", "$0.99", "Unlocks character 1." },
-            new[] { "player_02", "Character 2", "$0.99", "Unlocks character 2." },
-            new[] { "player_03", "Character 3", "$0.99", "Unlocks character 3." },
-            new[] { "player_04", "Character 4", "$0.99", "Unlocks character 4." },
-            new[] { "player_05", "Character 5", "$0.99", "Unlocks character 5." },
-            new[] { "player_06", "Character 6", "$0.99", "Unlocks character 6." },
-            new[] { "player_07", "Character 7", "$0.99", "Unlocks character 7." },
-            new[] { "player_08", "Character 8", "$0.99", "Unlocks character 8." },
-            new[] { "player_09", "Character 9", "$0.99", "Unlocks character 9." },
-            new[] { "player_10", "Character 10", "$0.99", "Unlocks character 10." },
-            new[] { "player_11", "Character 11", "$0.99", "Unlocks character 11." },
-            new[] { "player_12", "Character 12", "$0.99", "Unlocks character 12." },
-            new[] { "player_13", "Character 13", "$0.99", "Unlocks character 13." },
-            new[] { "player_14", "Character 14", "$0.99", "Unlocks character 14." },
-            new[] { "player_15", "Character 15", "$0.99", "Unlocks character 15." },
-        };
+        // The store's catalog.
+        private static readonly List<GoogleSkuInfo> catalog = Catalog();
 
         // Whether the user's payments go through; only Tests/ code sets it.
         internal static bool paid;
         private static readonly List<GooglePurchase> owned = new List<GooglePurchase>();
+
+        private static List<GoogleSkuInfo> Catalog() {
+            List<GoogleSkuInfo> items = new List<GoogleSkuInfo> {
+                new GoogleSkuInfo { productId = "remove_ads", title = "Remove Ads", price = "$1.99", description = "Removes the ads." }
+            };
+            for (int n = 1; n <= 15; n++) {
+                items.Add(new GoogleSkuInfo { productId = "player_" + n.ToString("D2"), title = "Character " + n, price = "$0.99", description = "Unlocks character " + n + "." });
+            }
+            return items;
+        }
 
         public static void init(string publicKey) {
             PluginRunner.After(0f, GoogleIABManager.BillingSupported);
@@ -64,27 +56,22 @@ namespace Prime31 {
 
         public static void queryInventory(string[] skus) {
             List<GooglePurchase> purchases = owned.FindAll(p => Array.IndexOf(skus, p.productId) >= 0);
-            List<GoogleSkuInfo> infos = new List<GoogleSkuInfo>();
-            foreach (string[] item in catalog) {
-                if (Array.IndexOf(skus, item[0]) >= 0) {
-                    infos.Add(new GoogleSkuInfo { productId = item[0], title = item[1], price = item[2], description = item[3] });
-                }
-            }
+            List<GoogleSkuInfo> infos = catalog.FindAll(i => Array.IndexOf(skus, i.productId) >= 0);
             PluginRunner.After(0f, () => GoogleIABManager.QueryInventorySucceeded(purchases, infos));
         }
 
         public static void purchaseProduct(string sku) {
-            string[] item = Array.Find(catalog, i => i[0] == sku);
+            GoogleSkuInfo item = catalog.Find(i => i.productId == sku);
             if (item == null) {
                 PluginRunner.After(0f, () => GoogleIABManager.PurchaseFailed("Item unavailable: " + sku, kItemUnavailable));
                 return;
             }
-            Debug.Log("[Store] buy " + item[1] + " for " + item[2] + (paid ? ": paid" : ": payment declined"));
+            Debug.Log("[Store] buy " + item.title + " for " + item.price + (paid ? ": paid" : ": payment declined"));
             if (!paid) {
                 PluginRunner.After(0f, () => GoogleIABManager.PurchaseFailed("Payment declined", kError));
                 return;
             }
-            GooglePurchase purchase = new GooglePurchase { productId = sku, orderId = "GPA." + (owned.Count + 1) };
+            GooglePurchase purchase = new GooglePurchase { productId = sku };
             owned.Add(purchase);
             PluginRunner.After(0f, () => GoogleIABManager.PurchaseSucceeded(purchase));
         }

@@ -3,19 +3,13 @@ using UnityEngine;
 
 namespace Vectrosity {
     public class VectorLine {
-        public string name;
-        public Vector3[] points3 { get; private set; }
-        public Color color;
+        public Vector3[] points3 { get; }
         public float lineWidth { get; set; }
-        public LineType lineType;
-        public GameObject vectorObject { get; private set; }
+        public GameObject vectorObject { get; }
 
         public VectorLine(string name, Vector3[] points, Color color, Material material, float width, LineType lineType) {
-            this.name = name;
             points3 = points;
-            this.color = color;
             lineWidth = width;
-            this.lineType = lineType;
             vectorObject = new GameObject(name);
             vectorObject.AddComponent<Renderer>();
         }
@@ -41,7 +35,7 @@ namespace Vectrosity {
             }
         }
 
-        // A circle around origin in the plane facing upVector: segments + 1 points for a continuous line, 2 per segment for a discrete one.
+        // A closed circle around origin in the plane facing upVector, as segments + 1 points of a continuous line (as SetLine3D makes).
         public void MakeCircle(Vector3 origin, Vector3 upVector, float radius, int segments) {
             Vector3 up = upVector.normalized;
             Vector3 u = Vector3.Cross(up, Vector3.right);
@@ -50,35 +44,18 @@ namespace Vectrosity {
             }
             u = u.normalized;
             Vector3 v = Vector3.Cross(up, u);
-            int i = 0;
-            for (int s = 0; s < segments; s++) {
-                points3[i++] = CirclePoint(origin, u, v, radius, s, segments);
-                if (lineType == LineType.Discrete) {
-                    points3[i++] = CirclePoint(origin, u, v, radius, s + 1, segments);
-                }
+            for (int s = 0; s <= segments; s++) {
+                double angle = 2.0 * System.Math.PI * (s % segments) / segments;
+                points3[s] = origin + u * (radius * (float)System.Math.Cos(angle)) + v * (radius * (float)System.Math.Sin(angle));
             }
-            if (lineType == LineType.Continuous) {
-                points3[i] = points3[0];
-            }
-        }
-
-        private static Vector3 CirclePoint(Vector3 origin, Vector3 u, Vector3 v, float radius, int s, int segments) {
-            double angle = 2.0 * System.Math.PI * s / segments;
-            return origin + u * (radius * (float)System.Math.Cos(angle)) + v * (radius * (float)System.Math.Sin(angle));
         }
 
         // No renderer: the points are what would be drawn.
         public void Draw3D() {
         }
 
-        public static void Destroy(ref VectorLine line) {
-            if (line != null) {
-                Object.Destroy(line.vectorObject);
-                line = null;
-            }
-        }
-
-        public static void Destroy(ref VectorPoints line) {
+        // One method for VectorLine and VectorPoints fields (a ref argument needs its exact type).
+        public static void Destroy<T>(ref T line) where T : VectorLine {
             if (line != null) {
                 Object.Destroy(line.vectorObject);
                 line = null;
@@ -87,11 +64,8 @@ namespace Vectrosity {
     }
 
     public class VectorPoints : VectorLine {
-        public Color[] colors;
-
         public VectorPoints(string name, Vector3[] points, Color[] colors, Material material, float width)
             : base(name, points, Color.white, material, width, LineType.Discrete) {
-            this.colors = colors;
         }
 
         // No renderer: the points are what would be drawn.

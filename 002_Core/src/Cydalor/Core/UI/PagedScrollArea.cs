@@ -20,9 +20,7 @@ namespace Cydalor.Core.UI {
         bool dragging;
         Vector3 dragStart;
 
-        /// <summary>
-        /// Usable before Awake: it is the dispatcher CoreBehaviour.Awake will find in the registry.
-        /// </summary>
+        // Usable before Awake, which then finds this dispatcher in the registry.
         public new EventDispatcher GetEventDispatcher() {
             return GetDispatcher(gameObject, true);
         }

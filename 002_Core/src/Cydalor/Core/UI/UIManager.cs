@@ -4,10 +4,8 @@ using System.Reflection;
 
 namespace Cydalor.Core.UI {
     /// <summary>
-    /// Shows and hides the menus under it (children, inactive until shown). A show is active and
-    /// visible when ShowMenu returns; its callback runs once the "Show" state has played. A hide
-    /// plays "Hide" (or "Show" reversed), deactivates the menu, raises OnClosed, then calls back.
-    /// A new show/hide of a menu supersedes one still running.
+    /// Shows and hides its child menus. A shown menu is active and visible at once, called back after "Show";
+    /// a hide plays "Hide" (or "Show" reversed), deactivates, raises OnClosed, then calls back.
     /// </summary>
     public class UIManager: CoreBehaviour {
         // Its own Main: SingletonBehaviour's stays null for good once a scene holding it has unloaded.

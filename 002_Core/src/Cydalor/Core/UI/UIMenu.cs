@@ -38,7 +38,7 @@ namespace Cydalor.Core.UI {
         }
 
         internal bool HasState(string state) {
-            return StateList != null && StateList.GetStates(state) != null;
+            return StateList.GetStates(state) != null;
         }
 
         internal void RaiseClosed() {

@@ -6,27 +6,18 @@ namespace Cydalor.Core.Utility
     public class TweenHandle
     {
         internal bool finished;
-        private bool mCancelled;
         private Action mOnComplete;
 
-        // Runs action when the tween completes (at once if it already has); not after Cancel.
+        // Runs action when the tween completes; not after Cancel.
         public TweenHandle OnComplete(Action action)
         {
-            if (!finished)
-            {
-                mOnComplete += action;
-            }
-            else if (!mCancelled)
-            {
-                action();
-            }
+            mOnComplete += action;
             return this;
         }
 
         // Stops the tween where it is. Does nothing once it has ended.
         public void Cancel()
         {
-            mCancelled |= !finished;
             finished = true;
             mOnComplete = null;
         }
@@ -41,12 +32,10 @@ namespace Cydalor.Core.Utility
 
         internal void Complete()
         {
-            Action onComplete = mOnComplete;
             finished = true;
-            mOnComplete = null;
-            if (onComplete != null)
+            if (mOnComplete != null)
             {
-                onComplete();
+                mOnComplete();
             }
         }
     }
