@@ -190,6 +190,15 @@ public class JobTests
 			Assert.Contains("\"PlayerLevel\":\"2\"", run.Prefs);
 			InOrder(run.Do("tap RestartGame", "wait 3", "screen"), "[GameUIMenu]", "Character: sprite " + id + " ");
 		}
+		// With no reward ad to show, the offer answers with a message and closes.
+		using (var run = new PlayerRun(Played + ",\"PlayerOil\":\"25\"}", setup: "noreward"))
+		{
+			run.Do("wait 10", "tap PlayGame", "wait 2");
+			run.Hit();
+			run.Miss();
+			InOrder(run.Do("tap ChooseReward", "wait 3", "tap CloseRewardMenuAndUseReward", "wait 1", "tap WatchRewardAd", "wait 1", "screen"), "[MessageMenu]", "Ads Unavailable");
+			InOrder(run.Do("tap CloseMessage", "wait 2", "screen"), "[GameOverMenu]");
+		}
 	}
 
 	[Fact]
