@@ -256,10 +256,12 @@ public class JobTests
 	[Fact]
 	public void Job14_LeaderboardAndAchievementsFromThePlayScreen()
 	{
-		using (var run = new PlayerRun())
+		// The player declined the sign-in at boot: the leaderboard signs in first.
+		using (var run = new PlayerRun(setup: "nosignin"))
 		{
-			InOrder(run.Do("wait 10", "tap ShowLeaderboard", "wait 1", "tap ShowAchievements", "wait 1"),
-				"[Leaderboard] leaderboard_best_ever (AllTime): local player no score", "[Achievements]");
+			Assert.Contains("[PlayGames] sign-in declined", run.Do("wait 10"));
+			InOrder(run.Do("tap ShowLeaderboard", "wait 1", "tap ShowAchievements", "wait 1"),
+				"[PlayGames] signed in as the local player", "[Leaderboard] leaderboard_best_ever (AllTime): local player no score", "[Achievements]");
 		}
 	}
 

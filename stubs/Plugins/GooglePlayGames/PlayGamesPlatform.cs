@@ -51,11 +51,16 @@ namespace GooglePlayGames {
             return Instance;
         }
 
+        // Host/test side: the user declines the next sign-in.
+        internal static bool declineNextSignIn;
+
         public void Authenticate(Action<bool> callback, bool silent) {
+            bool accepted = !declineNextSignIn;
+            declineNextSignIn = false;
             PluginRunner.After(0f, () => {
-                authenticated = true;
-                Debug.Log("[PlayGames] signed in as the local player");
-                callback(true);
+                authenticated = accepted;
+                Debug.Log(accepted ? "[PlayGames] signed in as the local player" : "[PlayGames] sign-in declined");
+                callback(accepted);
             });
         }
 
