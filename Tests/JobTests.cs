@@ -171,6 +171,11 @@ public class JobTests
 			Assert.DoesNotContain("[Spinner]", restored.Substring(restored.IndexOf("[MessageMenu]")));
 			Assert.DoesNotContain("[MessageMenu]", run.Do("tap CloseMessage", "wait 1", "screen"));
 		}
+		// The store can't be reached: boot goes on, and the restore reports its failure.
+		using (var run = new PlayerRun(setup: "nostore"))
+		{
+			InOrder(run.Do("wait 10", "tap RestorePurchases", "wait 1", "screen"), "[PlayScreenMenu]", "[MessageMenu]", "Title: \"Restore Failed\"");
+		}
 	}
 
 	[Fact]

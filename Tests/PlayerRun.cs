@@ -155,6 +155,7 @@ static class StartupHook
 		string setup = Environment.GetEnvironmentVariable("GAME_TEST_SETUP");
 		if (setup == "paid") Prime31.GoogleIAB.paid = true;
 		if (setup == "nocache") ChartboostSDK.Chartboost.NextResult = ChartboostSDK.CBResult.NotCached;
+		if (setup == "nostore") Prime31.GoogleIAB.unreachable = true;
 		if (setup == "nosignin") GooglePlayGames.PlayGamesPlatform.declineNextSignIn = true;
 		if (setup == "noreward") UnityEngine.Advertisements.Advertisement.NextResult = UnityEngine.Advertisements.ShowResult.Failed;
 	}

@@ -25,6 +25,7 @@ namespace Prime31 {
 
         internal static void BillingSupported() { billingSupportedEvent?.Invoke(); }
         internal static void QueryInventorySucceeded(List<GooglePurchase> p, List<GoogleSkuInfo> s) { queryInventorySucceededEvent?.Invoke(p, s); }
+        internal static void QueryInventoryFailed(string error) { queryInventoryFailedEvent?.Invoke(error); }
         internal static void PurchaseSucceeded(GooglePurchase p) { purchaseSucceededEvent?.Invoke(p); }
         internal static void PurchaseFailed(string error, int response) { purchaseFailedEvent?.Invoke(error, response); }
     }
@@ -38,6 +39,8 @@ namespace Prime31 {
 
         // Whether the user's payments go through; only Tests/ code sets it.
         internal static bool paid;
+        // Host/test side: the store can't be reached, so inventory queries fail.
+        internal static bool unreachable;
         private static readonly List<GooglePurchase> owned = new List<GooglePurchase>();
 
         private static List<GoogleSkuInfo> Catalog() {
@@ -57,7 +60,8 @@ namespace Prime31 {
         public static void queryInventory(string[] skus) {
             List<GooglePurchase> purchases = owned.FindAll(p => Array.IndexOf(skus, p.productId) >= 0);
             List<GoogleSkuInfo> infos = catalog.FindAll(i => Array.IndexOf(skus, i.productId) >= 0);
-            PluginRunner.After(0f, () => GoogleIABManager.QueryInventorySucceeded(purchases, infos));
+            if (unreachable) PluginRunner.After(0f, () => GoogleIABManager.QueryInventoryFailed("Store unreachable"));
+            else PluginRunner.After(0f, () => GoogleIABManager.QueryInventorySucceeded(purchases, infos));
         }
 
         public static void purchaseProduct(string sku) {
