@@ -211,9 +211,12 @@ public class JobTests
 	{
 		using (var run = new PlayerRun(Played + ",\"PlayerOil\":\"25\",\"NumGamesPlayed\":\"2\"}"))
 		{
-			run.Do("wait 10", "tap PlayGame", "wait 2");
+			// Past the first-ad time, but a rewarded run shows no interstitial.
+			run.Do("wait 10", "tap PlayGame", "wait 30");
 			run.Hit();
-			InOrder(run.Miss() + run.Do("tap ChooseReward", "wait 3", "tap CloseRewardMenu", "wait 1", "tap SkipRewardAd", "wait 2", "screen"), "[RatePromoMenu]", "[GameOverMenu]");
+			string rewarded = run.Miss() + run.Do("tap ChooseReward", "wait 3", "tap CloseRewardMenu", "wait 1", "tap SkipRewardAd", "wait 2", "screen");
+			InOrder(rewarded, "[RatePromoMenu]", "[GameOverMenu]");
+			Assert.DoesNotContain("[Ad]", rewarded);
 			Assert.Contains("[Store] review page", run.Do("tap Rate", "wait 1"));
 			Assert.Contains("\"HasRatedGame\":\"True\"", run.Prefs);
 			string promo = run.Do("tap RestartGame", "wait 3") + run.Miss();
