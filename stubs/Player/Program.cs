@@ -159,12 +159,6 @@ static class Program
 		if (Prime31.EtceteraAndroid.progressDialog != null) Console.WriteLine("[Spinner] " + Prime31.EtceteraAndroid.progressDialog);
 	}
 
-	static Vector3 Scale(Transform t)
-	{
-		Vector3 s = t.parent == null ? Vector3.one : Scale(t.parent);
-		return new Vector3(s.x * t.localScale.x, s.y * t.localScale.y, 1);
-	}
-
 	static void Print(Transform t, bool where)
 	{
 		string at = where ? string.Format(CultureInfo.InvariantCulture, " at ({0:0.0}, {1:0.0})", t.position.x, t.position.y) : "";
@@ -176,6 +170,6 @@ static class Program
 		}
 		tk2dSprite sprite = t.GetComponent<tk2dSprite>();
 		if (sprite != null) Console.WriteLine("  " + t.name + ": sprite " + sprite.Collection.spriteNames[sprite.spriteId] +
-			(where ? string.Format(CultureInfo.InvariantCulture, " {0:0.0}x{1:0.0}", sprite.size.x * Scale(t).x, sprite.size.y * Scale(t).y) : "") + at);
+			(where ? string.Format(CultureInfo.InvariantCulture, " {0:0.0}x{1:0.0}", sprite.size.x * t.lossyScale.x, sprite.size.y * t.lossyScale.y) : "") + at);
 	}
 }

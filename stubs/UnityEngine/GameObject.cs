@@ -166,7 +166,7 @@ namespace UnityEngine
             set { localRot = parent == null ? value : Inverse(parent.rotation) * value; }
         }
 
-        internal Vector3 lossyScale { get { return parent == null ? localScale : Mul(parent.lossyScale, localScale); } }
+        public Vector3 lossyScale { get { return parent == null ? localScale : Mul(parent.lossyScale, localScale); } }
 
         public Vector3 right { get { return rotation * Vector3.right; } }
 
