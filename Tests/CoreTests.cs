@@ -40,12 +40,15 @@ public class CoreTests : InProcess
 	{
 		var task = new Task<int>();
 		var log = new List<string>();
+		int finals = 0;
+		task.Finally(() => finals++);
 		Task<string> doubled = task.Then(x => (x * 2).ToString());
 		task.Then(x => log.Add("then " + x));
 		Assert.Equal(TaskState.Pending, doubled.State);
 		Assert.Empty(log);
 		task.Succeed(21);
 		Assert.Equal("42", doubled.Result);
+		Assert.Equal(1, finals);
 		task.Then(() => log.Add("late"));
 		Assert.Equal(new[] { "then 21", "late" }, log);
 		Assert.Throws<InvalidOperationException>(() => task.Succeed(1));
@@ -56,14 +59,17 @@ public class CoreTests : InProcess
 	public void TaskFailureSkipsTheChainToOnFailedAndRunsFinally()
 	{
 		var task = new Task();
-		bool ran = false, finished = false;
+		bool ran = false;
+		int finals = 0;
 		string error = null;
-		task.Finally(() => finished = true);
+		task.Finally(() => finals++);
 		task.Then(() => { ran = true; }).Then(() => { ran = true; }).OnFailed(e => error = e.Message);
+		Task<string> text = task.Then(() => 1).Then(x => x.ToString());
 		task.Fail(new Exception("boom"));
 		Assert.False(ran);
-		Assert.True(finished);
+		Assert.Equal(1, finals);
 		Assert.Equal("boom", error);
+		Assert.Equal("boom", text.Error.Message);
 		bool late = false;
 		task.Finally(() => late = true);
 		Assert.True(late);
@@ -74,8 +80,11 @@ public class CoreTests : InProcess
 	{
 		var first = new Task();
 		var inner = new Task();
+		bool finished = false;
+		first.Finally(() => finished = true);
 		Task chained = first.Then(() => inner);
 		first.Succeed();
+		Assert.True(finished);
 		Assert.Equal(TaskState.Pending, chained.State);
 		inner.Succeed();
 		Assert.Equal(TaskState.Succeeded, chained.State);
@@ -104,17 +113,19 @@ public class CoreTests : InProcess
 	public void SchedulerRunsOnceRepeatsAndReplacesByKey()
 	{
 		var scheduler = Make<Scheduler>();
-		int once = 0, repeated = 0, later = 0, keyed = 0;
+		int once = 0, repeated = 0, later = 0, keyed = 0, twice = 0;
 		scheduler.ScheduleAction(() => once++, TimeSpan.Zero);
 		scheduler.ScheduleAction(() => repeated++, TimeSpan.Zero, new ScheduleSettings { repeating = true, repeatCount = 3 });
 		scheduler.ScheduleAction(() => later++, TimeSpan.FromHours(1));
+		scheduler.ScheduleAction(() => twice += 1, TimeSpan.Zero, new ScheduleSettings { key = "j" });
+		scheduler.ScheduleAction(() => twice += 10, TimeSpan.Zero, new ScheduleSettings { key = "j" });
 		ScheduleHandle handle = scheduler.ScheduleAction(() => keyed += 1, TimeSpan.FromHours(1), new ScheduleSettings { key = "k" });
 		Frames(1);
 		Assert.Same(handle, scheduler.ScheduleAction(() => keyed += 10, TimeSpan.Zero, new ScheduleSettings { key = "k" }));
 		Frames(5);
 		Assert.Equal(new[] { 1, 3, 0 }, new[] { once, repeated, later });
-		// Only the replacement runs, once.
-		Assert.Equal(10, keyed);
+		// Only the replacement runs, once, whether the first was inserted yet or not.
+		Assert.Equal(new[] { 10, 10 }, new[] { keyed, twice });
 		Assert.Null(scheduler.ScheduleAction(() => { }, DateTime.Now, new ScheduleSettings { repeating = true }));
 	}
 

@@ -99,7 +99,7 @@ public class Scheduler : MonoBehaviour
 	{
 		if (key == null) return null;
 
-		return mScheduleHandles.Find(delegate(ScheduleHandle x)
+		return mScheduleHandles.Concat(mDeferredScheduleHandleInsertions).FirstOrDefault(delegate(ScheduleHandle x)
 		{
 			return x.Settings.key != null && x.Settings.key.Equals(key);
 		});

@@ -97,14 +97,11 @@ namespace Cydalor.Core.Async {
                 } catch (Exception e) {
                     // Any failures of the passed in function will force the chained task to fail.
                     task.Fail(e);
-                } finally {
-                    RunFinallyContinuations();
                 }
             });
             // Fail the chain if this task fails.
             OnFailed(e => {
                 task.Fail(e);
-                RunFinallyContinuations();
             });
             return task;
         }
@@ -113,7 +110,7 @@ namespace Cydalor.Core.Async {
             var newTask = new Task<T>();
             Then(() => {
                 newTask.Succeed(func());
-            });
+            }).OnFailed(newTask.Fail);
             return newTask;
         }
 
@@ -136,25 +133,20 @@ namespace Cydalor.Core.Async {
                     if (task != null) {
                         task.Then(() => {
                             newTask.Succeed();
-                            RunFinallyContinuations();
                         });
                         task.OnFailed(err => {
                             newTask.Fail(err);
-                            RunFinallyContinuations();
                         });
                     } else {
                         newTask.Succeed();
-                        RunFinallyContinuations();
                     }
                 } catch (Exception e) {
                     newTask.Fail(e);
-                    RunFinallyContinuations();
                 }
             });
             // Fail the chain if this task fails.
             OnFailed(e => {
                 newTask.Fail(e);
-                RunFinallyContinuations();
             });
             return newTask;
         }
@@ -177,25 +169,20 @@ namespace Cydalor.Core.Async {
 				    if (task != null) {
 				        task.Then(result => {
 				            newTask.Succeed(result);
-				            RunFinallyContinuations();
 				        });
 				        task.OnFailed(err => {
 				            newTask.Fail(err);
-				            RunFinallyContinuations();
 				        });
 				    } else {
 				        newTask.Succeed();
-				        RunFinallyContinuations();
 				    }
 				} catch (Exception e) {
 				    newTask.Fail(e);
-				    RunFinallyContinuations();
 				}
 			});
 			// Fail the chain if this task fails.
 			OnFailed(e => {
 				newTask.Fail(e);
-				RunFinallyContinuations();
 			});
 			return newTask;
 		}
@@ -240,6 +227,7 @@ namespace Cydalor.Core.Async {
             foreach (var continuation in _continuations) {
                 continuation();
             }
+            RunFinallyContinuations();
         }
         
         // Mark the task as having failed.
@@ -365,7 +353,7 @@ namespace Cydalor.Core.Async {
             return aggregateTask;
         }
         
-		private void RunFinallyContinuations () {
+		protected void RunFinallyContinuations () {
 			foreach (var action in _finallyContinuations) {
 				action();
 			}
@@ -434,6 +422,7 @@ namespace Cydalor.Core.Async {
             foreach (var continuation in _continuations) {
                 continuation();
             }
+            RunFinallyContinuations();
         }
         
         public Task Then (Action<T> action) {
@@ -456,7 +445,7 @@ namespace Cydalor.Core.Async {
 			base.Then(() => { 
 				R result = func(Result);
 				newTask.Succeed(result);
-			});
+			}).OnFailed(newTask.Fail);
 			return newTask;
 		}
 		
