@@ -204,7 +204,7 @@ public class GameTests : InProcess
 		var log = new List<string>();
 		var consumed = Events.Subscribe<OilConsumedEvent>(e => log.Add("oil " + e.Total));
 		var leveled = Events.Subscribe<LeveledUpEvent>(e => log.Add("level " + e.NewLevel));
-		Events.DispatchEvent(new PlayerDrinkOilEvt { OilConsumedDelta = 35 });
+		levels.AddOil(35);
 		levels.AddOil(4);
 		Events.Unsubscribe(consumed);
 		Events.Unsubscribe(leveled);

@@ -23,7 +23,7 @@ public class JobTests
 	[Fact]
 	public void Job01_BootStartsTheServicesThenThePlayScreen()
 	{
-		using (var run = new PlayerRun(proxy: Remote.Serve("{\"Ads\":{\"Settings\":{\"Boot\":{\"Providers\":[{\"ID\":\"UnityAd\"}]}}}}"), args: "--scene Game"))
+		using (var run = new PlayerRun(proxy: Remote.Serve("{\"General\":{\"TrialModeEnabled\":true},\"Ads\":{\"Settings\":{\"Boot\":{\"Providers\":[{\"ID\":\"UnityAd\"}]}}}}"), args: "--scene Game"))
 		{
 			InOrder(run.Do("wait 10", "screen"), "Beginning from flow other than Boot", "Beginning Loading Flow", "Remote config loaded",
 				"signed in", "StartColdSession", "[Ad] Unity Ads video shown", "[PlayScreenMenu]", "buttons: PlayGame");
@@ -47,6 +47,8 @@ public class JobTests
 			Assert.Contains(PlayerRun.Numbers(first, @"Oil: sprite Oil \S+ at \((\S+), (\S+)\)"), o => o[0] == straw[0] && o[1] == straw[1]);
 			InOrder(run.Do("wait 4", "screen"), "[TutorialMenu]", "buttons: QuitTutorial");
 			Assert.Contains("\"TutorialViewed\":\"True\"", run.Prefs);
+			// The tutorial's oil doesn't count toward the next gift.
+			Assert.DoesNotContain("PlayerOil", run.Prefs);
 			InOrder(run.Do("tap QuitTutorial", "wait 3", "tap ShowTutorial", "wait 1", "screen"), "[TutorialMenu]");
 		}
 	}
@@ -209,7 +211,8 @@ public class JobTests
 	[Fact]
 	public void Job11_RatePromoAfterARewardAndStorePromoEveryNRuns()
 	{
-		using (var run = new PlayerRun(Played + ",\"PlayerOil\":\"25\",\"NumGamesPlayed\":\"2\"}"))
+		// The store promo after every run (remote config) but a rewarded one.
+		using (var run = new PlayerRun(Played + ",\"PlayerOil\":\"25\",\"NumGamesPlayed\":\"2\"}", proxy: Remote.Serve("{\"Gameplay\":{\"NumRunsBetweenPromos\":1}}")))
 		{
 			// Past the first-ad time, but a rewarded run shows no interstitial.
 			run.Do("wait 10", "tap PlayGame", "wait 30");
@@ -223,6 +226,16 @@ public class JobTests
 			string name = PlayerRun.Match(promo, "PlayerName: \"(.+)\"");
 			InOrder(promo, "[StorePromoMenu]", "[GameOverMenu]");
 			InOrder(run.Do("tap StorePromoMenu/OpenStore", "wait 2", "screen"), "[StoreMenu]", "Buy the " + name);
+			// The promo's store returns to the game over menu; or, using a character (the first one), leaves the play screen alone.
+			string closed = run.Do("tap CloseStore", "wait 2", "screen");
+			Assert.Contains("[GameOverMenu]", closed);
+			Assert.DoesNotContain("[StoreMenu]", closed);
+			run.Do("tap RestartGame", "wait 3");
+			run.Miss();
+			string used = run.Do(new[] { "tap StorePromoMenu/OpenStore", "wait 2" }.Concat(Enumerable.Repeat("swipe right", 15)).Concat(new[] { "tap ChooseItem", "wait 3", "screen" }).ToArray());
+			Assert.Contains("[PlayScreenMenu]", used);
+			Assert.DoesNotContain("[GameOverMenu]", used);
+			Assert.Contains("ScoreText: \"2\"", run.Do("tap PlayGame", "wait 2") + run.Hit());
 		}
 	}
 
@@ -255,8 +268,8 @@ public class JobTests
 			Assert.Contains("(Font_JP, scale 0.9)", jp);
 			Assert.DoesNotContain("ИГРАТЬ", jp);
 			run.Restart();
-			// The choice is kept; LanguageSettings applies fonts only on a change, not on enable.
-			Assert.Contains("PlayButtonText: \"プレイ\"", run.Do("wait 10", "screen"));
+			// The choice is kept, with its fonts.
+			Assert.Contains("PlayButtonText: \"プレイ\" (Font_JP, scale 0.9)", run.Do("wait 10", "screen"));
 			InOrder(run.Do("tap OpenSettingsMenu", "tap SwichToLanguage_EN", "wait 1", "screen"), "\"Let's find some oil!\" (Font_EN)", "PlayButtonText: \"PLAY\" (Font_EN)");
 		}
 	}

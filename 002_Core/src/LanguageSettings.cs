@@ -22,14 +22,17 @@ public class LanguageSettings : MonoBehaviour {
 
     /// <summary>
     /// Static language events hold a reference to this handler, so each subscription here is paired
-    /// with a removal in OnDisable. Nothing is applied on enable, so a language change made while
-    /// disabled is not reflected.
+    /// with a removal in OnDisable. The saved language is applied on enable, so a language chosen
+    /// while disabled (or before a restart) is reflected.
     /// </summary>
     void OnEnable()
     {
         LanguageManager.OnLanguageChangedEN += EN_Settings;
         LanguageManager.OnLanguageChangedRU += RU_Settings;
         LanguageManager.OnLanguageChangedJP += JP_Settings;
+        if (PlayerPrefs.GetString("Selected Language") == "EN") EN_Settings();
+        if (PlayerPrefs.GetString("Selected Language") == "RU") RU_Settings();
+        if (PlayerPrefs.GetString("Selected Language") == "JP") JP_Settings();
     }
     void OnDisable()
     {

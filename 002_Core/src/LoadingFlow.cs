@@ -71,6 +71,9 @@ public class LoadingFlow : AppFlow
 		 * Locate and Initialize Platform
 		 * ********************************* */
 
+		// Allow the platform to initialize itself
+		Platform.Init();
+
 		if (AppConfig.Get<bool>("General.TrialModeEnabled", false))
 		{
 			// The platform is asked about trial mode only when remote or local config enables it;
@@ -81,9 +84,6 @@ public class LoadingFlow : AppFlow
 		{
 			BuildConfig.SetIsTrial(false);
 		}
-
-		// Allow the platform to initialize itself
-		Platform.Init();
 
 		/* ************************************************ *
 		 * Create Google Services Object and Initialize It

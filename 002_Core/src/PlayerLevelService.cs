@@ -21,8 +21,11 @@ public class PlayerLevelService : Service<PlayerLevelService>
 		GetContext().GetEventDispatcher().Unsubscribe<PlayerDrinkOilEvt>(drinkOilHandle);
 	}
 
+	// Oil drunk in the tutorial doesn't count, as the bottle (GameUIMenu.OnOilConsumed) leaves it out.
 	void OnDrinkOil(PlayerDrinkOilEvt evt)
 	{
+		if (GetContext().GetService<GameplayService>().IsTutorial)
+			return;
 		AddOil(evt.OilConsumedDelta);
 	}
 
