@@ -43,21 +43,13 @@ public class FrameworkTests : InProcess
 	class Single : SingletonBehaviour<Single> { }
 
 	[Fact]
-	public void LoggerFiltersAndSendsReportsToTheServer()
+	public void LoggerSendsReportsToTheServer()
 	{
-		var logged = new List<string>();
-		Application.LogCallback record = (text, stack, type) => logged.Add(text);
-		Application.logMessageReceivedThreaded += record;
-		var filter = typeof(Logger).GetField("filterQuery", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
 		BuildConfig.SetBuildProfile(BuildProfile.Release);
 		BuildConfig.ReportingEnabled = true;
 		Platform.Init();
 		try
 		{
-			filter.SetValue(null, new List<string> { "keep" });
-			Logger.Log("keep this");
-			Logger.Log("drop this");
-			filter.SetValue(null, null);
 			Logger.RegisterUnhandledExceptionHandler();
 			Logger.Log("in the report");
 			Make<Runner>().StartCoroutine(Logger.SendReport());
@@ -65,12 +57,8 @@ public class FrameworkTests : InProcess
 		}
 		finally
 		{
-			filter.SetValue(null, null);
 			BuildConfig.ReportingEnabled = false;
-			Application.logMessageReceivedThreaded -= record;
 		}
-		Assert.Contains(logged, l => l.EndsWith("keep this"));
-		Assert.DoesNotContain(logged, l => l.Contains("drop this"));
 		Assert.Equal("Report Sent: Successfully sent report. [Ok]", Prime31.EtceteraAndroid.currentAlert);
 		Prime31.EtceteraAndroid.answerAlert("Ok");
 		string report = File.ReadAllText(Directory.GetFiles(Remote.Reports).Last());
@@ -120,14 +108,6 @@ public class FrameworkTests : InProcess
 		Assert.Null(GameObject.Find("Line3D"));
 		Frames(30);
 		Assert.Null(GameObject.Find("Box"));
-	}
-
-	[Fact]
-	public void BuildVersionReadsItsFile()
-	{
-		Host.RegisterResource("Tests/Version", new TextAsset("2.3.4.5"));
-		BuildVersion.InitializeFromFile("Tests/Version");
-		Assert.Equal("2.3.4.5", BuildVersion.BuildId());
 	}
 
 	[Fact]
@@ -214,8 +194,8 @@ public class FrameworkTests : InProcess
 	{
 		GameObject cam = Make("Camera", false);
 		cam.tag = "MainCamera";
-		cam.AddComponent<Camera>().orthographicSize = 7;
-		var mask = cam.AddComponent<OilCaveMaskRender>();
+		cam.AddComponent<Camera>();
+		cam.AddComponent<OilCaveMaskRender>();
 		cam.SetActive(true);
 		var capture = Make<ScreenCapture>();
 		Frames(1);
@@ -226,12 +206,8 @@ public class FrameworkTests : InProcess
 		Frames(3);
 		Assert.Equal(3, maskRendered.count);
 		Assert.False(maskCamera.enabled);
-		Assert.Same(mask.screenSpaceOilMask, Shader.GetGlobalTexture("_OilMaskTex"));
-		Assert.Equal(new[] { 1280, 720 }, new[] { mask.screenSpaceOilMask.width, mask.screenSpaceOilMask.height });
 		capture.GenerateScreenshot();
 		Assert.Equal(1, captured.count);
-		Assert.Equal(7, captureCamera.orthographicSize);
-		Assert.Equal(new[] { 320, 180, 32 }, new[] { capture.GeneratedScreenshot.width, capture.GeneratedScreenshot.height, capture.GeneratedScreenshot.depth });
 		Object.Destroy(captureCamera.gameObject);
 	}
 

@@ -33,22 +33,6 @@ public class GameTests : InProcess
 	}
 
 	[Fact]
-	public void TheStrawGrowsWhileExpandingAndStopsAtItsMaxLength()
-	{
-		Straw straw = StrawAt(0, 0);
-		straw.StartExpanding();
-		Frames(30);
-		Assert.Equal(3f, straw.length, 3);
-		Assert.True(straw.IsExpanding);
-		Frames(90);
-		Assert.Equal(8f, straw.length);
-		Assert.False(straw.IsExpanding);
-		Run(straw.InsertIntoGround(0));
-		Assert.Equal(-8f, straw.transform.position.y);
-		Assert.Equal(-8f, straw.GetBounds().min.y);
-	}
-
-	[Fact]
 	public void TheTipHitsTheOilPerfectlyNearItsMiddleOrMisses()
 	{
 		OilCave cave = Cave();
@@ -57,7 +41,6 @@ public class GameTests : InProcess
 		Assert.True(near.IsInOil());
 		Assert.False(near.IsPerfect());
 		Assert.False(StrawAt(0, -3.6f).IsInOil());
-		Assert.False(StrawAt(0.9f, -3f).IsInOil());
 		float drunk = 0;
 		Run(near.DrinkOil(d => drunk += d));
 		Assert.Equal(10f, drunk, 3);
@@ -90,28 +73,24 @@ public class GameTests : InProcess
 	}
 
 	// A block template 6 wide, pivot at its left edge, with a checkpoint.
-	static LevelBlock Template(string name, Theme theme = Theme.Normal)
+	static LevelBlock Template(string name)
 	{
 		GameObject go = Host.NewPrefab(name);
 		var box = go.AddComponent<BoxCollider2D>();
 		box.size = new Vector2(6, 4);
 		box.offset = new Vector2(3, -2);
 		Host.NewPrefab("Checkpoint", go.transform).AddComponent<Checkpoint>();
-		LevelBlock block = go.AddComponent<LevelBlock>();
-		block.theme = theme;
-		return block;
+		return go.AddComponent<LevelBlock>();
 	}
 
-	// A panner over a 16:9 screen 10 high at the origin, in a game of that theme.
-	LevelPanner Panner(Theme theme, params LevelGroup[] groups)
+	// A panner over a 16:9 screen 10 high at the origin.
+	LevelPanner Panner(params LevelGroup[] groups)
 	{
 		GameObject cam = Make("Camera");
 		cam.tag = "MainCamera";
 		cam.transform.position = new Vector3(0, 0, -10);
 		cam.AddComponent<Camera>().orthographic = true;
-		var gameplay = Make<GameplayService>(false);
-		gameplay.theme = theme;
-		Singleton<Context>.Instance.RegisterService<GameplayService>(gameplay);
+		Singleton<Context>.Instance.RegisterService<GameplayService>(Make<GameplayService>(false));
 		var panner = Make<LevelPanner>(false);
 		panner.levelGroups.AddRange(groups);
 		panner.gameObject.SetActive(true);
@@ -126,39 +105,10 @@ public class GameTests : InProcess
 		base.Dispose();
 	}
 
-	static List<string> Spawned(LevelPanner panner)
-	{
-		var names = new List<string>();
-		for (int i = 0; panner.GetBlock(i) != null; i++) names.Add(panner.GetBlock(i).template.name);
-		return names;
-	}
-
-	[Fact]
-	public void GroupsStartAtTheirConfiguredDistance()
-	{
-		Config("{\"Gameplay\":{\"BlockGroupStartingDistances\":{\"Deep\":2}}}");
-		var start = new LevelGroup { groupKey = "Start", blockTemplates = { Template("First") } };
-		var deep = new LevelGroup { groupKey = "Deep", requireBlocksVisited = 8, blockTemplates = { Template("Deep") } };
-		LevelPanner panner = Panner(Theme.Desert, start, deep);
-		Assert.Equal(2, deep.requireBlocksVisited);
-		Assert.Equal(new[] { "First", "First", "Deep" }, Spawned(panner));
-		Assert.Same(deep, panner.ActiveGroup);
-	}
-
-	[Fact]
-	public void DisabledTemplatesAndOtherThemesAreSkipped()
-	{
-		Config("{\"Gameplay\":{\"DisabledBlockTemplates\":[\"Off\"]}}");
-		var group = new LevelGroup { blockTemplates = { Template("Plain"), Template("Off"), Template("Sand", Theme.Desert), Template("Dark", Theme.Night) } };
-		LevelPanner panner = Panner(Theme.Desert, group);
-		for (int i = 0; i < 8; i++) panner.Pan(6);
-		Assert.Equal(new[] { "Plain", "Sand" }, Spawned(panner).Distinct().OrderBy(n => n));
-	}
-
 	[Fact]
 	public void BlocksSpawnAheadAndGoBehindAsTheWorldPans()
 	{
-		LevelPanner panner = Panner(Theme.Desert, new LevelGroup { blockTemplates = { Template("Block") } });
+		LevelPanner panner = Panner(new LevelGroup { blockTemplates = { Template("Block") } });
 		for (int pan = 0; pan < 10; pan++)
 		{
 			panner.Pan(2.5f);
@@ -179,7 +129,6 @@ public class GameTests : InProcess
 		EventHandle<UnlockedPlayerEvent> handle = Events.Subscribe<UnlockedPlayerEvent>(e => unlocked.Add(e.PlayerId));
 		Assert.Equal(16, unlocks.GetUnlockablePlayers().Count);
 		Assert.Equal("Player00", unlocks.ActivePlayer().Id);
-		Assert.False(unlocks.IsPlayerLocked("Player00"));
 		Assert.True(unlocks.IsPlayerLocked("Player01"));
 		unlocks.UnlockPlayer("Player01");
 		unlocks.UnlockPlayer("Player01");

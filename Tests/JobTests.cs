@@ -297,8 +297,9 @@ public class JobTests
 			InOrder(run.Do("tap PlayGame", "wait 2") + run.Miss() + run.Do("key Escape", "wait 5", "screen"), "[GameOverMenu]", "[PlayScreenMenu]");
 			run.Do("key Escape", "wait 1", "alert Ok", "wait 1");
 			Assert.True(run.Ended);
+			// In Boot the back key quits at once: the next command is never read.
 			run.Restart();
-			Assert.DoesNotContain("[PlayScreenMenu]", run.Do("wait 0.1", "key Escape", "wait 1"));
+			Assert.DoesNotContain("> wait 1", run.Do("wait 0.1", "key Escape", "wait 1"));
 			Assert.True(run.Ended);
 		}
 	}

@@ -5,12 +5,12 @@ using UnityEngine;
 // The app's settings: a JSON TextAsset from Resources, with the remote config (App.RemoteConfigURL) merged over it.
 public static class AppConfig
 {
-	private static JsonObject sRoot;
+	private static JsonObject root;
 
 	public static void Initialize(string resourcePath)
 	{
 		TextAsset asset = Resources.Load(resourcePath) as TextAsset;
-		sRoot = JsonNode.Parse(asset.text).AsObject();
+		root = JsonNode.Parse(asset.text).AsObject();
 	}
 
 	// Always finishes; the local config stays as it is when the download fails.
@@ -33,7 +33,7 @@ public static class AppConfig
 
 		try
 		{
-			Merge(sRoot, JsonNode.Parse(www.text).AsObject());
+			Merge(root, JsonNode.Parse(www.text).AsObject());
 			Debug.Log("[AppConfig] Remote config loaded");
 		}
 		catch (System.Exception e)
@@ -45,7 +45,7 @@ public static class AppConfig
 	// defaultValue when the key is missing, or before Initialize.
 	public static T Get<T>(string key, T defaultValue)
 	{
-		return sRoot == null ? defaultValue : new Config(sRoot).Get<T>(key, defaultValue);
+		return root == null ? defaultValue : new Config(root).Get<T>(key, defaultValue);
 	}
 
 	private static void Merge(JsonObject target, JsonObject source)

@@ -2,7 +2,6 @@
 public enum EaseType
 {
 	Linear,
-	QuadraticIn,
 	QuadraticOut,
 	QuadraticInOut,
 	BackIn,

@@ -14,9 +14,6 @@ public static class Easing
 		float f;
 		switch (type)
 		{
-		case EaseType.QuadraticIn:
-			f = t * t;
-			break;
 		case EaseType.QuadraticOut:
 			f = t * (2f - t);
 			break;

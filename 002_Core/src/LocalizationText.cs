@@ -6,31 +6,31 @@ using UnityEngine;
 public static class LocalizationText
 {
 	// Plain static state: GetLanguage is called from field initializers, where Unity APIs are not allowed.
-	private static string sLanguage = "EN";
-	private static Dictionary<string, Dictionary<string, string>> sTexts;
+	private static string currentLanguage = "EN";
+	private static Dictionary<string, Dictionary<string, string>> textsByLanguage;
 
 	public static string GetLanguage()
 	{
-		return sLanguage;
+		return currentLanguage;
 	}
 
 	public static void SetLanguage(string language)
 	{
-		sLanguage = language;
+		currentLanguage = language;
 	}
 
 	// The key itself when the language has no text for it.
 	public static string GetText(string key)
 	{
-		if (sTexts == null)
+		if (textsByLanguage == null)
 		{
 			TextAsset asset = Resources.Load("Localization/Localization") as TextAsset;
-			sTexts = JsonSerializer.Deserialize<Dictionary<string, Dictionary<string, string>>>(asset.text);
+			textsByLanguage = JsonSerializer.Deserialize<Dictionary<string, Dictionary<string, string>>>(asset.text);
 		}
 
 		Dictionary<string, string> texts;
 		string text;
-		if (sTexts.TryGetValue(sLanguage, out texts) && texts.TryGetValue(key, out text))
+		if (textsByLanguage.TryGetValue(currentLanguage, out texts) && texts.TryGetValue(key, out text))
 		{
 			return text;
 		}

@@ -1,5 +1,4 @@
 // Stands in for the Unity engine (headless, deterministic): cameras and the renderer stand-in (no pixels), assets, animator.
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -95,15 +94,15 @@ namespace UnityEngine
 
     public class Texture : Object { }
 
+    // No pixels are drawn: the size is kept for the camera's math.
     public sealed class RenderTexture : Texture
     {
-        public readonly int width, height, depth;
+        public readonly int width, height;
 
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
         {
             this.width = width;
             this.height = height;
-            this.depth = depth;
         }
     }
 
@@ -115,16 +114,10 @@ namespace UnityEngine
 
     public sealed class Shader : Object
     {
-        static readonly Dictionary<string, Texture> globalTextures = new Dictionary<string, Texture>();
-
         public static Shader Find(string name) { return new Shader { name = name }; }
 
-        public static void SetGlobalTexture(string propertyName, Texture tex) { globalTextures[propertyName] = tex; }
-
-        public static Texture GetGlobalTexture(string propertyName)
-        {
-            return globalTextures.TryGetValue(propertyName, out Texture t) ? t : null;
-        }
+        // No shaders run, so a global texture is read by nothing.
+        public static void SetGlobalTexture(string propertyName, Texture tex) { }
     }
 
     // No animation clips are played, so the parameters drive nothing.

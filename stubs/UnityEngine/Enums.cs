@@ -9,6 +9,6 @@ namespace UnityEngine
     [Flags] public enum EventModifiers { None = 0, CapsLock = 32 }
     public enum CameraClearFlags { SolidColor = 2 }
     public enum RenderTextureFormat { ARGB32 = 0 }
-    public enum DeviceType { Unknown = 0, Handheld = 1, Console = 2, Desktop = 3 }
-    public enum NPOTSupport { None = 0, Restricted = 1, Full = 2 }
+    public enum DeviceType { Desktop = 3 }
+    public enum NPOTSupport { None = 0 }
 }

@@ -1,4 +1,5 @@
-// Stands in for the Chartboost SDK: interstitials cache on the next frame and, when shown, are printed and closed by the user after a short time.
+// Stands in for the Chartboost SDK: with the app's Android id and secret set, interstitials cache on the next frame and, when shown,
+// are printed and closed by the user after a short time; without them nothing caches.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -45,7 +46,8 @@ namespace ChartboostSDK {
         }
 
         public static void cacheInterstitial(CBLocation location) {
-            bool fail = NextResult == CBResult.NotCached;
+            CBSettings settings = CBSettings.Instance;
+            bool fail = NextResult == CBResult.NotCached || settings.androidAppId == null || settings.androidAppSecret == null;
             NextResult = CBResult.Finished;
             PluginRunner.After(0f, () => {
                 if (fail) {

@@ -9,19 +9,15 @@ namespace GooglePlayGames.BasicApi {
 
     public enum UIStatus { Valid = 1, NotAuthorized = -3 }
 
+    // No saved games are kept, so the configuration holds nothing.
     public struct PlayGamesClientConfiguration {
-        public bool EnableSavedGames;
-
         public class Builder {
-            private bool enableSavedGames;
-
             public Builder EnableSavedGames() {
-                enableSavedGames = true;
                 return this;
             }
 
             public PlayGamesClientConfiguration Build() {
-                return new PlayGamesClientConfiguration { EnableSavedGames = enableSavedGames };
+                return new PlayGamesClientConfiguration();
             }
         }
     }
@@ -30,21 +26,16 @@ namespace GooglePlayGames.BasicApi {
 namespace GooglePlayGames {
     public class PlayGamesPlatform {
         private static PlayGamesPlatform instance;
-        internal readonly PlayGamesClientConfiguration configuration;
         private bool authenticated;
         internal readonly Dictionary<string, long> bestScores = new Dictionary<string, long>();
         internal readonly Dictionary<string, double> achievements = new Dictionary<string, double>();
 
-        private PlayGamesPlatform(PlayGamesClientConfiguration configuration) {
-            this.configuration = configuration;
-        }
-
         public static PlayGamesPlatform Instance {
-            get { return instance ?? (instance = new PlayGamesPlatform(new PlayGamesClientConfiguration())); }
+            get { return instance ?? (instance = new PlayGamesPlatform()); }
         }
 
         public static void InitializeInstance(PlayGamesClientConfiguration configuration) {
-            instance = new PlayGamesPlatform(configuration);
+            instance = new PlayGamesPlatform();
         }
 
         public static PlayGamesPlatform Activate() {

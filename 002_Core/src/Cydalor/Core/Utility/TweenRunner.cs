@@ -5,19 +5,19 @@ namespace Cydalor.Core.Utility
     // Hosts the tween coroutines, so tweens run by themselves and survive scene changes.
     internal class TweenRunner : MonoBehaviour
     {
-        private static TweenRunner sMain;
+        private static TweenRunner _instance;
 
         public static TweenRunner Main
         {
             get
             {
-                if (sMain == null)
+                if (_instance == null)
                 {
                     GameObject go = new GameObject("TweenRunner");
                     DontDestroyOnLoad(go);
-                    sMain = go.AddComponent<TweenRunner>();
+                    _instance = go.AddComponent<TweenRunner>();
                 }
-                return sMain;
+                return _instance;
             }
         }
     }
