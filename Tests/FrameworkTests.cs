@@ -121,8 +121,10 @@ public class FrameworkTests : InProcess
 		Frames(1);
 		SceneManager.Main.GoToScene("SceneB", new Dictionary<string, object> { { "level", 2 } });
 		Frames(1);
-		Assert.Equal(new[] { " > SceneA", "SceneA > SceneB 2" }, Flow.entered);
-		Assert.Equal("SceneB", SceneManager.Main.CurrentScene().Name);
+		SceneManager.Main.GoToScene("SceneA");
+		Frames(1);
+		Assert.Equal(new[] { " > SceneA", "SceneA > SceneB 2", "SceneB > SceneA" }, Flow.entered);
+		Assert.Equal("SceneA", SceneManager.Main.CurrentScene().Name);
 		Assert.Single(Host.SceneObjects, g => g.name == "Flow");
 		Object.Destroy(GameObject.Find("Flow"));
 	}
@@ -146,6 +148,7 @@ public class FrameworkTests : InProcess
 		Assert.Equal(new Vector3(3, 4, 0), spawned.transform.position);
 		Assert.Same(point.transform, spawned.transform.parent);
 		Assert.NotSame(prefab, spawned.gameObject);
+		Assert.Null(SpawnPoint.GetSpawnPoint("elsewhere"));
 	}
 
 	static void Near(Vector3 expected, Vector3 actual)

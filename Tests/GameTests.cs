@@ -119,6 +119,10 @@ public class GameTests : InProcess
 			for (int i = 1; i < blocks.Count; i++) Assert.Equal(blocks[i - 1].transform.position.x + 6, blocks[i].transform.position.x, 3);
 			Assert.Equal(blocks.SelectMany(b => b.checkpoints), LevelPanner.AllCheckpoints);
 		}
+		// A second panner, such as the hills behind, goes: the first one's checkpoints stay.
+		Object.Destroy(Make<LevelPanner>());
+		Frames(1);
+		Assert.NotEmpty(LevelPanner.AllCheckpoints);
 	}
 
 	[Fact]

@@ -158,7 +158,7 @@ public class JobTests
 			string used = run.Do("tap ChooseItem", "wait 5", "screen");
 			InOrder(used, "[PlayScreenMenu]", "[Scene]", "Character: sprite Player02");
 			Assert.DoesNotContain("[StoreMenu]", used);
-			InOrder(run.Do("tap OpenStore", "wait 2", "swipe right", "wait 1", "screen"), "Character: sprite Player01");
+			InOrder(run.Do("tap OpenStore", "wait 2", "swipe right", "swipe left", "swipe right", "wait 1", "screen"), "[StoreMenu]", "Character: sprite Player01");
 			InOrder(run.Do("tap CloseStore", "wait 2", "screen"), "[PlayScreenMenu]");
 		}
 	}

@@ -191,7 +191,7 @@ public class DebugDrawTextElement : DebugDrawElement
 		// If the user did not provide the dimensions, calculate them.
 		if (dimensions == Vector2.zero)
 		{
-			dimensions = labelStyle.CalcSize(new GUIContent(text));
+			rectDimensions = labelStyle.CalcSize(new GUIContent(text));
 		}
 
 		Vector2 offsetVector = Vector2.zero;

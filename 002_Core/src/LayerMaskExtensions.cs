@@ -15,7 +15,7 @@ public static class LayerMaskExtensions
 
     public static bool IsSet(this LayerMask thisMask, LayerMask mask)
     {
-        return (thisMask.value & mask.value) > 0;
+        return (thisMask.value & mask.value) != 0;
     }
 
 	public static bool IsSet(this LayerMask thisMask, params string[] layerNames)

@@ -12,6 +12,7 @@ public class Logger
 {
     private static List<string> filterQuery;
     private static string logData = string.Empty;
+    private static readonly object logDataLock = new object();
 
     public static void RegisterUnhandledExceptionHandler()
     {
@@ -77,11 +78,14 @@ public class Logger
     {
         if(BuildConfig.ReportingEnabled)
         {
-            logData += logString + "\n";
-
-            if(type != LogType.Log)
+            lock(logDataLock)
             {
-                logData += stackTrace;
+                logData += logString + "\n";
+
+                if(type != LogType.Log)
+                {
+                    logData += stackTrace;
+                }
             }
         }
 

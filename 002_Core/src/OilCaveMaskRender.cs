@@ -20,6 +20,10 @@ public class OilCaveMaskRender : MonoBehaviour {
 
 		Shader.SetGlobalTexture("_OilMaskTex", screenSpaceOilMask);	
 	}
+
+	void OnDestroy () {
+		Destroy(screenSpaceOilMask);
+	}
 	
 	void OnPreRender () {
 

@@ -12,6 +12,7 @@ public class SceneManager : SingletonBehaviour<SceneManager> {
 	}
 	
 	public void GoToScene (string scene) {
+		mAdditionalData = null;
 		if (CurrentScene() != null) {
 			comingFromScene = CurrentScene().Name;
 		}
@@ -19,8 +20,8 @@ public class SceneManager : SingletonBehaviour<SceneManager> {
 	}
 	
 	public void GoToScene (string scene, Dictionary<string,object> additionalData) {
-		mAdditionalData = additionalData;
 		GoToScene(scene);
+		mAdditionalData = additionalData;
 	}
 	
 	public void ReloadCurrentScene() {

@@ -16,6 +16,11 @@ public class ScreenCapture : MonoBehaviour
 		screenshotCamera.enabled = false;
 		screenshotCamera.targetTexture = GeneratedScreenshot;
 	}
+
+	void OnDestroy()
+	{
+		Destroy(GeneratedScreenshot);
+	}
 	
 	public void GenerateScreenshot()
 	{

@@ -36,7 +36,7 @@ public class SpawnPoint : CoreBehaviour
     {
         base.OnDestroy();
 
-        if(string.IsNullOrEmpty(id) == false)
+        if(string.IsNullOrEmpty(id) == false && GetSpawnPoint(id) == this)
         {
             mSpawnPoints.Remove(id);
         }
@@ -54,7 +54,8 @@ public class SpawnPoint : CoreBehaviour
 
     public static SpawnPoint GetSpawnPoint(string id)
     {
-        return string.IsNullOrEmpty(id) == false ? mSpawnPoints[id] : null;
+        SpawnPoint point = null;
+        return string.IsNullOrEmpty(id) == false && mSpawnPoints.TryGetValue(id, out point) ? point : null;
     }
 
     public virtual GameObject Spawn(GameObject go)

@@ -244,7 +244,8 @@ namespace UnityEngine
             var doomed = new List<Component>();
             var tree = new List<GameObject>();
             if (target is GameObject go) Collect(go, tree, doomed);
-            else doomed.Add((Component)target);
+            else if (target is Component component) doomed.Add(component);
+            else { target.destroyed = true; return; } // an asset, such as a texture
             foreach (Component c in doomed)
             {
                 if (!(c is MonoBehaviour b)) continue;

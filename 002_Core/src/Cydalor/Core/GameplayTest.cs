@@ -16,6 +16,7 @@ namespace Cydalor.Core {
 		}
 
 		protected override void OnDestroy() {
+			base.OnDestroy();
 			GameplayService.OnNewCave -= HandleNewCave;
 		}
 

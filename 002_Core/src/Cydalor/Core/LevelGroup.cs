@@ -47,7 +47,7 @@ namespace Cydalor.Core {
 				}
 				
 				if (availableBlockTemplates.Count == 1) {
-					return availableBlockTemplates.Dequeue();
+					return previousTemplate = availableBlockTemplates.Dequeue();
 				} else {
 					var template = availableBlockTemplates.Dequeue();
 					previousTemplate = template;
@@ -84,8 +84,8 @@ namespace Cydalor.Core {
 				}
 			}
 			
-			//Preserve our last item
-			var oldItem = previousTemplate;
+			//Preserve our last item: it is not picked first
+			var oldItem = populatingTemplates.Count > 1 && populatingTemplates.Remove(previousTemplate) ? previousTemplate : null;
 
 			while (populatingTemplates.Count > 0) {
 				var randIndex = UnityEngine.Random.Range(0, populatingTemplates.Count);

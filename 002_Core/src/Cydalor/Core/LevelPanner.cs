@@ -70,9 +70,13 @@ namespace Cydalor.Core {
 			base.OnDestroy();
 
 			AllPanners.Remove(this);
-			AllCheckpoints.Clear();
+			foreach (var block in spawnedBlocks) {
+				AllCheckpoints.RemoveAll(block.checkpoints.Contains);
+			}
 
-			MainPanner = null;
+			if (MainPanner == this) {
+				MainPanner = null;
+			}
 		}
 
 		protected override void Start() {

@@ -38,6 +38,11 @@ namespace Cydalor.Core
 		}
 
 		public void OnSelected() {
+			if (deselectCoroutine != null) {
+				StopCoroutine(deselectCoroutine);
+				deselectCoroutine = null;
+			}
+
 			playerStaticSpriteGameObject.SetActive(false);
 
 			if (playerGameObject == null) {

@@ -205,6 +205,10 @@ namespace Cydalor.Core.Ads {
             if (provider == null)
             {
                 Logger.Log("Cannot preload ad on provider " + providerID + " because that provider is not registered.");
+                if (preloadFailed != null)
+                {
+                    preloadFailed();
+                }
                 return;
             }
 
