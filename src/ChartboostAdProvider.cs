@@ -20,8 +20,8 @@ public class ChartboostAdProvider : AdProvider
 
 	public override void Init()
 	{
-		string androidAppID = AppConfig.Get("Ads.Providers.Chartboost.AndroidAppID", (string)null);
-		string androidAppSignature = AppConfig.Get("Ads.Providers.Chartboost.AndroidAppSignature", (string)null);
+		string androidAppID = AppConfig.Get<string>("Ads.Providers.Chartboost.AndroidAppID", null);
+		string androidAppSignature = AppConfig.Get<string>("Ads.Providers.Chartboost.AndroidAppSignature", null);
 		
 		// Both credentials are required; if either is missing, init fails and no event handlers
 		// are attached.

@@ -88,7 +88,6 @@ public class GameUIMenu : UIMenu {
         DarkTonic.MasterAudio.MasterAudio.PlaySoundAndForget(perfectHitAudio);
 
         Color c = perfectHitText.color;
-        Color i = c;
 
         c.a = 1f;
         perfectHitText.color = c;

@@ -117,9 +117,7 @@ public class PurchaseManager : SingletonMonoBehaviour<PurchaseManager>
 	
 	public void Purchase(string purchaseID, PurchaseCompletedDelegate purchaseComplete, PurchaseCancelledDelegate purchaseCancelled, PurchaseFailedDelegate purchaseFailed)
 	{
-		var existingPurchase = pendingPurchases.ContainsKey(purchaseID);
-		
-		if(existingPurchase)
+		if(pendingPurchases.ContainsKey(purchaseID))
 		{
 			throw new System.ArgumentException(string.Format("Purchase currently pending for purchaseID '{0}'", purchaseID));
 		}
@@ -150,9 +148,7 @@ public class PurchaseManager : SingletonMonoBehaviour<PurchaseManager>
 		
 		handler.FulfillPurchase(GetProduct(purchaseID));
 		
-		var existingPurchase = pendingPurchases.ContainsKey(purchaseID);
-		
-		if(!existingPurchase)
+		if(!pendingPurchases.ContainsKey(purchaseID))
 		{
 			throw new System.ArgumentException(string.Format("Purchase complete called for purchaseID '{0}' but no purchase was pending.", purchaseID));
 		}
@@ -171,9 +167,7 @@ public class PurchaseManager : SingletonMonoBehaviour<PurchaseManager>
 		Cydalor.Core.Analytics.Analytics.Main.LogEvent("PurchaseCancelled",
 			Cydalor.Core.Analytics.Analytics.MakeParams("purchaseID", purchaseID));
 		
-		var existingPurchase = pendingPurchases.ContainsKey(purchaseID);
-		
-		if(existingPurchase)
+		if(pendingPurchases.ContainsKey(purchaseID))
 		{
 			var pendingPurchase = pendingPurchases[purchaseID];
 			
@@ -189,9 +183,7 @@ public class PurchaseManager : SingletonMonoBehaviour<PurchaseManager>
 		Cydalor.Core.Analytics.Analytics.Main.LogEvent("PurchaseFailed",
 			Cydalor.Core.Analytics.Analytics.MakeParams("purchaseID", purchaseID, "error", errorMessage));
 		
-		var existingPurchase = pendingPurchases.ContainsKey(purchaseID);
-		
-		if(existingPurchase)
+		if(pendingPurchases.ContainsKey(purchaseID))
 		{
 			var pendingPurchase = pendingPurchases[purchaseID];
 			
@@ -204,9 +196,7 @@ public class PurchaseManager : SingletonMonoBehaviour<PurchaseManager>
 	
 	public PurchaseItem GetProduct(string purchaseID)
 	{
-		var cachedProduct = cachedProducts.ContainsKey(purchaseID);
-		
-		if(cachedProduct)
+		if(cachedProducts.ContainsKey(purchaseID))
 			return cachedProducts[purchaseID];
 
 		var item = mPlugin.GetProduct(purchaseID);

@@ -6,7 +6,7 @@ public class ReorderableList<T> : IEnumerable, IEnumerable<T>
 {
     public List<T> Items;
 
-    IEnumerator<T> IEnumerable<T>.GetEnumerator() { return (IEnumerator<T>)Items.GetEnumerator(); }
-    IEnumerator IEnumerable.GetEnumerator() { return (IEnumerator)Items.GetEnumerator(); }
-    public IEnumerator<T> GetEnumerator() { return (IEnumerator<T>)Items.GetEnumerator(); }
+    IEnumerator<T> IEnumerable<T>.GetEnumerator() { return Items.GetEnumerator(); }
+    IEnumerator IEnumerable.GetEnumerator() { return Items.GetEnumerator(); }
+    public IEnumerator<T> GetEnumerator() { return Items.GetEnumerator(); }
 }

@@ -439,7 +439,7 @@ namespace Cydalor.Core {
 				var firstBlock = spawnedBlocks.First.Value;
 				var bounds = block.GetBounds();
 				var pos = firstBlock.transform.position;
-				return pos + Vector3.left * bounds.size.x;;
+				return pos + Vector3.left * bounds.size.x;
 			}
 		}
 		
