@@ -9,7 +9,7 @@ using Xunit;
 using Analytics = Cydalor.Core.Analytics.Analytics;
 using Object = UnityEngine.Object;
 
-// Job 18: the framework as a library, each part through its own code (the scheduler and tasks: CoreTests).
+// The framework as a library, each part through its own code (the scheduler and tasks: CoreTests).
 public class FrameworkTests : InProcess
 {
 	class Provider : AnalyticsProvider

@@ -2,8 +2,8 @@ using System;
 using System.Linq;
 using Xunit;
 
-// One test a job (JOBS.md), each through the player as a person types it.
-public class JobTests
+// One test for each thing the game does, played through the player as a person types it.
+public class PlayTests
 {
 	const string Played = "{\"TutorialViewed\":\"True\"";
 	// Levels up only after 120 more oil: no reward menu after a run.
@@ -21,7 +21,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job01_BootStartsTheServicesThenThePlayScreen()
+	public void BootStartsTheServicesThenThePlayScreen()
 	{
 		using (var run = new PlayerRun(proxy: Remote.Serve("{\"General\":{\"TrialModeEnabled\":true},\"Ads\":{\"Settings\":{\"Boot\":{\"Providers\":[{\"ID\":\"UnityAd\"}]}}}}"), args: "--scene Game"))
 		{
@@ -35,7 +35,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job02_FirstPlayIsTheTutorial()
+	public void FirstPlayIsTheTutorial()
 	{
 		using (var run = new PlayerRun())
 		{
@@ -54,7 +54,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job03_ARoundScoresHitsAndEndsOnAMiss()
+	public void ARoundScoresHitsAndEndsOnAMiss()
 	{
 		using (var run = new PlayerRun(Played + NoGift))
 		{
@@ -75,7 +75,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job04_BestEverPersistsAndBestTodayResetsOnANewDay()
+	public void BestEverPersistsAndBestTodayResetsOnANewDay()
 	{
 		string yesterday = DateTime.Today.AddHours(-1).Ticks.ToString();
 		using (var run = new PlayerRun(Played + ",\"HighScoreAllTime\":\"1\",\"HighScoreToday\":\"7\",\"TodaysBestScoreLastUpdate\":\"" + yesterday + "\"}"))
@@ -90,7 +90,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job05_GameOverMenuRestartsSharesAndGoesBack()
+	public void GameOverMenuRestartsSharesAndGoesBack()
 	{
 		using (var run = new PlayerRun(Played + "}"))
 		{
@@ -104,7 +104,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job06_AdsShowAtBootAndBetweenRunsAndFailOver()
+	public void AdsShowAtBootAndBetweenRunsAndFailOver()
 	{
 		using (var run = new PlayerRun(Played + NoGift))
 		{
@@ -127,7 +127,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job07_RemoveAdsTurnsEveryAdOff()
+	public void RemoveAdsTurnsEveryAdOff()
 	{
 		using (var run = new PlayerRun(Played + "}", setup: "paid"))
 		{
@@ -147,7 +147,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job08_StoreBuysOrUsesCharacters()
+	public void StoreBuysOrUsesCharacters()
 	{
 		using (var run = new PlayerRun(Played + ",\"PlayerUnlocked.Player02\":\"True\"}"))
 		{
@@ -164,7 +164,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job09_RestorePurchasesShowsTheResult()
+	public void RestorePurchasesShowsTheResult()
 	{
 		using (var run = new PlayerRun())
 		{
@@ -181,7 +181,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job10_OilLevelsUpIntoRewards()
+	public void OilLevelsUpIntoRewards()
 	{
 		using (var run = new PlayerRun(Played + ",\"PlayerOil\":\"25\"}"))
 		{
@@ -209,7 +209,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job11_RatePromoAfterARewardAndStorePromoEveryNRuns()
+	public void RatePromoAfterARewardAndStorePromoEveryNRuns()
 	{
 		// The store promo after every run (remote config) but a rewarded one.
 		using (var run = new PlayerRun(Played + ",\"PlayerOil\":\"25\",\"NumGamesPlayed\":\"2\"}", proxy: Remote.Serve("{\"Gameplay\":{\"NumRunsBetweenPromos\":1}}")))
@@ -240,7 +240,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job12_SettingsToggleAndMuteIsKept()
+	public void SettingsToggleAndMuteIsKept()
 	{
 		using (var run = new PlayerRun(Played + "}"))
 		{
@@ -258,7 +258,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job13_LanguagesChangeTextsAndAreKept()
+	public void LanguagesChangeTextsAndAreKept()
 	{
 		using (var run = new PlayerRun(Played + "}"))
 		{
@@ -275,7 +275,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job14_LeaderboardAndAchievementsFromThePlayScreen()
+	public void LeaderboardAndAchievementsFromThePlayScreen()
 	{
 		// The player declined the sign-in at boot: the leaderboard signs in first.
 		using (var run = new PlayerRun(setup: "nosignin"))
@@ -287,7 +287,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job15_BackKeyClosesOrAsksToQuit()
+	public void BackKeyClosesOrAsksToQuit()
 	{
 		using (var run = new PlayerRun(Played + "}"))
 		{
@@ -305,7 +305,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job16_LegacyBonusUnlocksEveryCharacterOnce()
+	public void LegacyBonusUnlocksEveryCharacterOnce()
 	{
 		using (var run = new PlayerRun("{\"RequestedUserSignIn\":1}"))
 		{
@@ -321,7 +321,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job17_LevelStreamsBlocksByGroupAndTheme()
+	public void LevelStreamsBlocksByGroupAndTheme()
 	{
 		// Two of the start group's templates off, and the deep group from the 5th block on (remote config).
 		string remote = "{\"Gameplay\":{\"DisabledBlockTemplates\":[\"Block_Shallow\",\"Block_Middle\"],\"BlockGroupStartingDistances\":{\"Deep\":4}}}";
